@@ -1,4 +1,3 @@
-using Bentley.MicroStation;
 using GaldaTo.Views;
 using System;
 

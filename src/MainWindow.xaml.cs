@@ -67,7 +67,7 @@ namespace GaldaTo
 
         private void MenuItemAbout_Click(object sender, RoutedEventArgs e)
         {
-            var aboutWindow = new About();
+            var aboutWindow = new Views.About();
             aboutWindow.ShowDialog();
         }
         private void btnSetDefaultITValues_Click(object sender, RoutedEventArgs e)

@@ -12,9 +12,6 @@ using Bentley.DgnPlatformNET.Elements;
 using Bentley.DgnPlatformNET.DgnEC;
 using System.Windows.Shell;
 using System.Xml.Serialization;
-using Bentley.Civil.Plugins.Subsurface.InterDomain;
-using Bentley.Civil.Plugins.Subsurface.InterDomain.Items.Network.Design;
-using Bentley.Civil.Plugins.Subsurface.InterDomain.Items;
 using Bentley.ECObjects.Instance;
 using GaldaTo.Models;
 

@@ -772,6 +772,10 @@ namespace GaldaTo
         {
           continue;
         }
+
+        // Saves the copied presentation values with the feature's element.
+        if (newinst != null)
+          newinst.WriteChanges();
       }
     }
 

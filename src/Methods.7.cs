@@ -3,19 +3,10 @@ using System.IO;
 using System.Linq;
 using System.Security;
 using System.Windows.Forms;
-using Bentley.MicroStation.WPF;
 using Bentley.MstnPlatformNET;
 using Bentley.DgnPlatformNET;
 using Bentley.DgnPlatformNET.DgnEC;
 using Bentley.ECObjects.Instance;
-using Bentley.Windowing;
-using Bentley.MicroStation.WPF.Core;
-using Bentley.MicroStation.WPF.Core.UI.Colors;
-using UserControls;
-using C = Bentley.DgnPlatformNET.Colors;
-using WindowsKeyBoard;
-using DrawParams;
-using S = Bentley.GeometryNET.Structs;
 using Bentley.DgnPlatformNET.Elements;
 
 
@@ -23,7 +14,7 @@ using Bentley.DgnPlatformNET.Elements;
 
 namespace GaldaTo
 {
-    public class Methods
+    public partial class Methods
     {       
         public static void changeModelUnits()
         {

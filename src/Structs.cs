@@ -4,7 +4,7 @@ using Bentley.DgnPlatformNET.Elements;
 using System;
 using System.Collections.Generic;
 
-namespace GaldaTo
+namespace GaldaTo.Models
  
 {
     /// <summary>
@@ -21,29 +21,6 @@ namespace GaldaTo
         public IDgnECInstance FDItemtypeValues { get; set; }
 
         public List<DUConnectedPipeInfo> ConnectedPipesInfo { get; set; } = new List<DUConnectedPipeInfo>();
-    }
-
-    public class DUConnectedPipeInfo
-    {
-        public string strInOut {get; set;}
-        public string strPipeName {get; set;}
-        public string strDirection {get; set;}
-        public string strSize {get; set;}
-        public string strpipeInvert {get; set;}
-    }
-
-    /// <summary>
-    /// One item type instance on an element, tied to its model and element IDs.
-    /// </summary>
-    public class DUItemTypeInstance
-    {
-        public int ModelID { get; set; }
-        public Int64 ElemID { get; set; }
-        public string ElemDesc { get; set; }
-        public Element elem { get; set; }
-        public string ItemTypeName { get; set; }
-        public IDgnECInstance ItemtypeValues { get; set; }
-        public bool isGeometryModelInstance { get; set; }
     }
 
     /// <summary>

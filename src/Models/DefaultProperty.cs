@@ -1,4 +1,3 @@
-using GaldaTo.Globals;
 
 #nullable disable
 

@@ -390,15 +390,14 @@ namespace Bentley.DgnPlatformNET.DgnEC
         /// <summary>An Instance entry describes each property on its Value; an item's type describes its own.</summary>
         internal XElement Write(string text, bool describe)
         {
-            var xml = new XElement("Value", new XAttribute("name", Name), text);
-            if (!describe)
-                return xml;
-            if (IsReadOnly)
-                xml.AddFirst(new XAttribute("readOnly", true));
-            if (m_unit != null)
-                xml.AddFirst(new XAttribute("unit", m_unit));
-            if (DisplayLabel != "String")
-                xml.AddFirst(new XAttribute("type", DisplayLabel));
+            var xml = new XElement("Value", new XAttribute("name", Name));
+            if (describe && DisplayLabel != "String")
+                xml.SetAttributeValue("type", DisplayLabel);
+            if (describe && m_unit != null)
+                xml.SetAttributeValue("unit", m_unit);
+            if (describe && IsReadOnly)
+                xml.SetAttributeValue("readOnly", true);
+            xml.Add(text);
             return xml;
         }
     }

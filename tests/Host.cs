@@ -19,17 +19,43 @@ namespace GaldaTo.Tests
             get { return typeof(GaldaToApp).Assembly.Location; }
         }
 
-        /// <summary>Copies the test designs to a new folder, opens the named one and loads the add-in.</summary>
-        public static string Open(string designName)
+        /// <summary>
+        /// Copies the test designs to a new folder, applies the edit to the named one, opens it and
+        /// loads the add-in.
+        /// </summary>
+        public static string Open(string designName, Action<XDocument> edit = null)
         {
             string folder = Path.Combine(Path.GetTempPath(), "galdato-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
             foreach (string file in Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Designs")))
                 File.Copy(file, Path.Combine(folder, Path.GetFileName(file)));
             string path = Path.Combine(folder, designName);
+            if (edit != null)
+            {
+                XDocument design = XDocument.Load(path);
+                edit(design);
+                design.Save(path);
+            }
             Session.Instance.OpenDesignFile(path);
             Session.Instance.LoadAddIn(AddInPath);
             return path;
+        }
+
+        /// <summary>Runs a key-in, and gives what the host printed meanwhile.</summary>
+        public static string Keyin(string keyin)
+        {
+            TextWriter console = Console.Out;
+            var output = new StringWriter();
+            Console.SetOut(output);
+            try
+            {
+                Session.Instance.Keyin(keyin);
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+            return output.ToString();
         }
 
         /// <summary>The items of that type on the element, as saved in the design file.</summary>

@@ -20,7 +20,7 @@ namespace Bentley.GeometryNET
         public double Y;
         public double Z;
 
-        public DPoint3d(double x, double y, double z)
+        internal DPoint3d(double x, double y, double z)
         {
             X = x;
             Y = y;

@@ -14,7 +14,7 @@ using Bentley.MstnPlatformNET;
 namespace Bentley.DgnPlatformNET
 {
     public enum ModelId : int { }
-    public enum DgnModelType { Normal, Sheet, Drawing }
+    public enum DgnModelType { Normal, Sheet }
     public enum DgnLibSelector { Attached = 512 }
 
     public class DgnModelRef { }
@@ -33,7 +33,7 @@ namespace Bentley.DgnPlatformNET
         }
 
         /// <summary>Opens a design file of the stand-in's XML format.</summary>
-        public static DgnFile Open(string path)
+        internal static DgnFile Open(string path)
         {
             return new DgnFile(path);
         }

@@ -16,7 +16,7 @@ using Bentley.ECObjects.Schema;
 
 namespace Bentley.ECObjects.Schema
 {
-    public enum SchemaMatchType { Exact, LatestCompatible }
+    public enum SchemaMatchType { LatestCompatible }
 
     public interface IECClass
     {
@@ -36,8 +36,6 @@ namespace Bentley.ECObjects.Schema
 
     public interface IECProperty
     {
-        string Name { get; }
-        IECType Type { get; }
         IList<IECInstance> GetLocalPrimaryCustomAttributes();
     }
 }
@@ -105,7 +103,7 @@ namespace Bentley.EC.Persistence.Query
             SearchClasses = classes;
         }
 
-        public IECClass[] SearchClasses { get; }
+        internal IECClass[] SearchClasses { get; }
         public SelectCriteria SelectClause { get; } = new SelectCriteria();
     }
 }
@@ -133,7 +131,7 @@ namespace Bentley.DgnPlatformNET.DgnEC
         SkipDefaultInstanceContent = 16
     }
 
-    public enum DgnECHostType { All, Element, Model, File }
+    public enum DgnECHostType { All, Element }
 
     public class DgnSelectAllRelationshipsAccessor { }
 
@@ -155,10 +153,8 @@ namespace Bentley.DgnPlatformNET.DgnEC
     {
         public FindInstancesScopeOption(DgnECHostType hostType, bool searchAttachments)
         {
-            HostType = hostType;
         }
 
-        public DgnECHostType HostType { get; }
         public bool SearchPublicChildren { get; set; }
     }
 
@@ -347,11 +343,6 @@ namespace Bentley.DgnPlatformNET.DgnEC
         public string Name { get; }
         public string DisplayLabel { get; }
         internal bool IsReadOnly { get; }
-
-        public IECType Type
-        {
-            get { return this; }
-        }
 
         public IList<IECInstance> GetLocalPrimaryCustomAttributes()
         {

@@ -22,7 +22,7 @@ namespace Bentley.DgnPlatformNET
 
         internal DgnFile File { get; }
 
-        public string Name
+        internal string Name
         {
             get { return (string)m_xml.Attribute("name"); }
         }

@@ -8,7 +8,7 @@ using System.Xml.Linq;
 
 namespace Bentley.DgnPlatformNET
 {
-    public enum UnitBase { None, Meter }
+    public enum UnitBase { Meter }
 
     public enum PrecisionFormat
     {
@@ -50,10 +50,10 @@ namespace Bentley.DgnPlatformNET
             return m_name;
         }
 
-        /// <summary>Lists every unit of the host's table whose base is the one asked for.</summary>
+        /// <summary>Lists the host's whole table of linear units, whose base is the meter.</summary>
         public static List<UnitListItem> BuildUnitListForUI(UnitDefinition masterUnit, UnitDefinition subUnit, UnitBase unitBase, bool includeSurvey, bool includeCustom, bool includeAngular)
         {
-            return unitBase == UnitBase.Meter ? s_units.Select(u => new UnitListItem { m_name = u.m_name, m_unitDef = u }).ToList() : new List<UnitListItem>();
+            return s_units.Select(u => new UnitListItem { m_name = u.m_name, m_unitDef = u }).ToList();
         }
 
         internal static UnitDefinition Find(string name)

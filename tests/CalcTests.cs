@@ -20,16 +20,7 @@ namespace GaldaTo.Tests
             Assert.Equal("2", Host.Value(path, 311, "SOLRIMEX_StormSanNode", "Offset"));
             Assert.Equal("RT", Host.Value(path, 311, "SOLRIMEX_StormSanNode", "OffsetSide"));
             Assert.Equal("(IN) P-1, (OUT) G-12", Host.Value(path, 311, "SOLRIMEX_StormSanNode", "ConnectedPipes"));
-        }
-
-        [Fact]
-        public void UpdateKeyinGivesABoxItsRiseBySpanAndANodeBeforeTheAlignmentANegativeStation()
-        {
-            string path = Host.Open("storm.xml");
-            Host.Keyin("GaldaTo attachMissingITInstances");
-
-            Host.Keyin("GaldaTo updateITProperties");
-
+            // A box conduit, and a node before the start of its alignment.
             Assert.Equal("24\"x36\"", Host.Value(path, 302, "SOLRIMEX_StormSanConduit", "Size"));
             Assert.Equal("-0+05.00", Host.Value(path, 312, "SOLRIMEX_StormSanNode", "Station"));
             Assert.Equal("LT", Host.Value(path, 312, "SOLRIMEX_StormSanNode", "OffsetSide"));

@@ -25,7 +25,7 @@ namespace GaldaTo.Tests
         /// </summary>
         public static string Open(string designName, Action<XDocument> edit = null)
         {
-            string folder = Path.Combine(Path.GetTempPath(), "galdato-" + Guid.NewGuid().ToString("N"));
+            string folder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Runs", Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
             foreach (string file in Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Designs")))
                 File.Copy(file, Path.Combine(folder, Path.GetFileName(file)));

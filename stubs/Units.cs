@@ -2,7 +2,6 @@
 // Units carry their size in meters; a model stores its units in the design file's Units entry.
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
 using System.Xml.Linq;
 

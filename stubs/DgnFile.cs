@@ -23,6 +23,7 @@ namespace Bentley.DgnPlatformNET
         private readonly string m_path;
         internal readonly XDocument Document;
         internal readonly List<DgnModel> Models;
+        private List<DgnFile> m_dgnLibs;
 
         private DgnFile(string path)
         {
@@ -67,10 +68,13 @@ namespace Bentley.DgnPlatformNET
             return (string)Document.Root.Elements("Variable").FirstOrDefault(v => (string)v.Attribute("name") == name)?.Attribute("value");
         }
 
-        /// <summary>The DGNLIBs attached to this file, each another design file beside it.</summary>
+        /// <summary>
+        /// The DGNLIBs attached to this file, each another design file beside it; read once, since
+        /// nothing writes to them.
+        /// </summary>
         internal IEnumerable<DgnFile> DgnLibs()
         {
-            return Document.Root.Elements("DgnLib").Select(x => Open(Path.Combine(Path.GetDirectoryName(m_path), (string)x.Attribute("file")))).ToList();
+            return m_dgnLibs ?? (m_dgnLibs = Document.Root.Elements("DgnLib").Select(x => Open(Path.Combine(Path.GetDirectoryName(m_path), (string)x.Attribute("file")))).ToList());
         }
 
         internal FeatureDefinitionElement FindFeatureDefinition(string name)

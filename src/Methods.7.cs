@@ -85,7 +85,7 @@ namespace GaldaTo
                         double newsolidsarea = newSolidsExtent / 1609.344 / mrInfo.UorPerMeter;
                         PrecisionFormat newAccuracy = mrInfo.LinearPrecision;
                         logString += "\n        Master Unit changed from " + oldMaster + " to " + newMaster;
-                        logString += "\n        Sub Unit changed from " + oldSub + " to " + newMaster;
+                        logString += "\n        Sub Unit changed from " + oldSub + " to " + newSub;
                         logString += "\n        Accuracy changed from " + oldAccuracy.ToString() + " to " + newAccuracy.ToString();
                         logString += "\n        Storage Unit changed from " + oldUOR_Per_Storage.ToString() + " per " + oldStorageUnit + " to " + newUOR_Per_Storage.ToString() + " per " + newStorageUnit;
                         logString += "\n        Solids Area changed from " + oldSolidsarea.ToString() + " to " + newsolidsarea.ToString();

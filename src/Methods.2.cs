@@ -244,8 +244,9 @@ namespace GaldaTo
 					}
 
 					// Changes are written back here even when no geometry model match was found or
-					// the item type names differ, so every non-geometry instance gets a write.
-					curITInstance.ItemtypeValues.WriteChanges();
+					// the item type names differ, so every non-geometry instance with values gets a write.
+					if (curITInstance.ItemtypeValues != null)
+						curITInstance.ItemtypeValues.WriteChanges();
 				}
 				else
 				{

@@ -708,6 +708,7 @@ namespace GaldaTo
                                     }
                                     catch
                                     {
+                                        curPropertyItem = null;
                                     }
                                     var curLP = curAlignment.LinearGeometry.ProjectPointOnPerpendicular(curPoint);
                                     double num = curLP.Offset;
@@ -739,6 +740,7 @@ namespace GaldaTo
                                     }
                                     catch
                                     {
+                                        curPropertyItem = null;
                                     }
                                     if (curPropertyItem != null)
                                     {
@@ -760,6 +762,7 @@ namespace GaldaTo
                                     }
                                     catch
                                     {
+                                        curPropertyItem = null;
                                     }
                                     string lStr = "";
                                     if (num > 0)

@@ -265,9 +265,10 @@ namespace GaldaTo
         /// connection records, one for the node the pipe leaves ("OUT") and one for the node it
         /// enters ("IN"). Features of other item types are skipped. Every property read is wrapped
         /// so that a missing property or class leaves its default value ("" or 0) instead of
-        /// stopping the loop.
+        /// stopping the loop. Each record is added to the connected pipes of its node's feature,
+        /// and the features are returned.
         /// </summary>
-        static public void generateNodeTable()
+        static public List<DUFeature> generateNodeTable()
         {
 
             // Other features go through the property query but add nothing unless they are
@@ -535,8 +536,7 @@ namespace GaldaTo
                         if (ecpropCheck != null)
                         {
                             // Despite the variable name, NCDirection holds the start-node label
-                            // from the link presentation, and it is later stored as the pipe name
-                            // on the OUT record.
+                            // from the link presentation, and the OUT record is stored on that node.
                             try { NCDirection = ecpropCheck.StringValue; }
                             catch
                             {
@@ -547,8 +547,8 @@ namespace GaldaTo
                         catch { ecpropCheck = null; }
                         if (ecpropCheck != null)
                         {
-                            // OCDirection holds the stop-node label and is later stored as the
-                            // pipe name on the IN record.
+                            // OCDirection holds the stop-node label, and the IN record is stored
+                            // on that node.
                             try { OCDirection = ecpropCheck.StringValue; }
                             catch
                             {
@@ -639,19 +639,21 @@ namespace GaldaTo
                     // ToString follows the current culture, so the decimal separator in the table
                     // depends on system settings.
                     CollTool1.strpipeInvert = NodeIN_Inv.ToString();
-                    CollTool1.strPipeName = NCDirection;
+                    CollTool1.strPipeName = PipeName;
                     CollTool1.strSize = size;
                     CollTool2.strDirection = ODirection;
                     // The pipe enters its downstream stop node, so this record is marked "IN".
                     CollTool2.strInOut = "IN";
                     CollTool2.strpipeInvert = NodeOutInv.ToString();
-                    CollTool2.strPipeName = OCDirection;
+                    CollTool2.strPipeName = PipeName;
                     // Both records share one size string, since a conduit has the same section at
                     // both ends.
                     CollTool2.strSize = size;
-
+                    dufeatures.Find(x => x.ElemDesc == "Node: " + NCDirection)?.ConnectedPipesInfo.Add(CollTool1);
+                    dufeatures.Find(x => x.ElemDesc == "Node: " + OCDirection)?.ConnectedPipesInfo.Add(CollTool2);
                 }
             }
+            return dufeatures;
         }
         #endregion
     }

@@ -65,9 +65,9 @@ namespace GaldaTo
                         mr.SetModelInfo(mrInfo);
                         mrInfo = mr.GetModelInfo();
                         // Runs after the first SetModelInfo and re-read so UorPerMeter reflects
-                        // the new 12000-per-foot storage unit. The extent is 10000 miles (1.609344
-                        // km per mile) expressed in UORs.
-                        mrInfo.SolidExtent = (10000 * 1.6093440000000001E+00) * mrInfo.UorPerMeter;
+                        // the new 12000-per-foot storage unit. The extent is 10000 miles (1609.344
+                        // m per mile) expressed in UORs.
+                        mrInfo.SolidExtent = (10000 * 1609.344) * mrInfo.UorPerMeter;
                         mr.SetModelInfo(mrInfo);
                         mr.SaveModelSettings();
 
@@ -91,14 +91,12 @@ namespace GaldaTo
                         logString += "\n        Solids Area changed from " + oldSolidsarea.ToString() + " to " + newsolidsarea.ToString();
                         logString += "\n        Saved Model Settings";
                     }
-                    logString += "\n    Finished Processing Model: " + mr.ModelName;
                 }
                 catch (Exception ex)
                 {
                     logString += "\n        Unforeseen error accured; " + ex.Message.ToString();
                 }
-                // Runs on both the success and the error path, so a successful model logs its
-                // finished line twice.
+                // Runs on both the success and the error path, once for each model.
                 logString += "\n    Finished Processing Model: " + mr.ModelName;
             }
             logString += "\nFinished Processing File: " + activefile.GetFileName();

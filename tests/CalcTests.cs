@@ -1,4 +1,7 @@
+using System.Collections.Generic;
+using System.Linq;
 using System.Xml.Linq;
+using GaldaTo.Models;
 using Xunit;
 
 namespace GaldaTo.Tests
@@ -24,6 +27,20 @@ namespace GaldaTo.Tests
             Assert.Equal("24\"x36\"", Host.Value(path, 302, "SOLRIMEX_StormSanConduit", "Size"));
             Assert.Equal("-0+05.00", Host.Value(path, 312, "SOLRIMEX_StormSanNode", "Station"));
             Assert.Equal("LT", Host.Value(path, 312, "SOLRIMEX_StormSanNode", "OffsetSide"));
+        }
+
+        [Fact]
+        public void GenerateNodeTableGivesEachNodeTheRecordsOfItsPipes()
+        {
+            Host.Open("storm.xml");
+
+            List<DUFeature> features = Methods.generateNodeTable();
+
+            // P-1 leaves IN-1 and enters MH-1.
+            DUConnectedPipeInfo leaving = features.Find(x => x.ElemDesc == "Node: IN-1").ConnectedPipesInfo.Single();
+            DUConnectedPipeInfo entering = features.Find(x => x.ElemDesc == "Node: MH-1").ConnectedPipesInfo.Single();
+            Assert.Equal(new[] { "OUT", "P-1", "18\"" }, new[] { leaving.strInOut, leaving.strPipeName, leaving.strSize });
+            Assert.Equal(new[] { "IN", "P-1", "18\"" }, new[] { entering.strInOut, entering.strPipeName, entering.strSize });
         }
 
         [Fact]

@@ -24,7 +24,7 @@ namespace GaldaTo.Tests
                 Assert.Equal("International Feet", (string)unit.Attribute("master"));
                 Assert.Equal("International Inches", (string)unit.Attribute("sub"));
                 Assert.Equal("DecimalFourPlaces", (string)unit.Attribute("precision"));
-                Assert.Equal(633600000, (double)unit.Attribute("solidExtent"), 3);
+                Assert.Equal(633600000000, (double)unit.Attribute("solidExtent"), 3);
             }
             Session.Instance.OpenDesignFile(path);
             Assert.All(Session.Instance.GetActiveDgnFile().GetLoadedModelsCollection(), model => Assert.Equal(12000 / 0.3048, model.GetModelInfo().UorPerMeter, 6));

@@ -52,7 +52,7 @@ namespace GaldaTo
 			// Searches every qualifying model of the active file, then its attachments up to three
 			// levels deep. A model or attachment that fails to read is skipped on its own and does
 			// not stop the rest.
-			DgnFile activeDgnMdel = Session.Instance.GetActiveDgnFile();
+			DgnFile activeDgnFile = Session.Instance.GetActiveDgnFile();
 
 			List<int> gmModelsIDs = getGeometryModelIDs();
 			if (gmModelsIDs.Count() > 0)
@@ -63,11 +63,11 @@ namespace GaldaTo
 					{
 						// Each read has its own catch, so one unreadable model still lets its
 						// attachments be searched below.
-						result.AddRange(ReadAlignments(activeDgnMdel.FindLoadedModelById((ModelId)id)));
+						result.AddRange(ReadAlignments(activeDgnFile.FindLoadedModelById((ModelId)id)));
 					}
 					catch { }
 
-					DgnAttachmentCollection attachments = activeDgnMdel.FindLoadedModelById((ModelId)id).GetDgnAttachments();
+					DgnAttachmentCollection attachments = activeDgnFile.FindLoadedModelById((ModelId)id).GetDgnAttachments();
 					foreach (DgnAttachment attachment in attachments)
 					{
 						try
@@ -119,7 +119,7 @@ namespace GaldaTo
 			// Keeps only final alignments that have a feature definition.
 			List<Alignment> alignmentFeatures = new List<Alignment>();
 
-			using (ConsensusConnection cnctn = new ConsensusConnection((DgnModelRef)dgnModel))
+			using (ConsensusConnection cnctn = new ConsensusConnection(dgnModel))
 			{
 				if (cnctn != null)
 				{
@@ -151,14 +151,13 @@ namespace GaldaTo
 			List<PointEntity2d> cogoPoints = new List<PointEntity2d>();
 
 
-			DgnFile activeDgnMdel = Session.Instance.GetActiveDgnFile();
-			ModelIndexCollection modelIDs = activeDgnMdel.GetModelIndexCollection();
+			DgnFile activeDgnFile = Session.Instance.GetActiveDgnFile();
 			List<int> gmModelsIDs = getGeometryModelIDs();
 			if (gmModelsIDs.Count() > 0)
 			{
 				foreach (int id in gmModelsIDs)
 				{
-					using (ConsensusConnection cnctn = new ConsensusConnection(activeDgnMdel.FindLoadedModelById((ModelId)id)))
+					using (ConsensusConnection cnctn = new ConsensusConnection(activeDgnFile.FindLoadedModelById((ModelId)id)))
 					{
 						if (cnctn != null)
 						{
@@ -191,16 +190,16 @@ namespace GaldaTo
 		{
 			// The library is looked for in the active file first, then in the attached libraries.
 			// The first attached library that has it wins. If none has it, the result is empty.
-			string itemTypleLibName = "SOLRIMEX_DU";
+			string itemTypeLibName = "SOLRIMEX_DU";
 			List<Models.DUFeature> result = new List<Models.DUFeature>();
 			DgnFile currentDgnFile = Session.Instance.GetActiveDgnFile();
-			ItemTypeLibrary duLib = ItemTypeLibrary.FindByName(itemTypleLibName, currentDgnFile); // First find it in active file
+			ItemTypeLibrary duLib = ItemTypeLibrary.FindByName(itemTypeLibName, currentDgnFile); // First find it in active file
 			if (duLib == null)
 			{
-				DgnLibIterator libFileEmunerator = new DgnLibIterator(DgnLibSelector.Attached); // Find it in any of the attached item lib
-				foreach (DgnFile libFile in libFileEmunerator)
+				DgnLibIterator libFileEnumerator = new DgnLibIterator(DgnLibSelector.Attached); // Find it in any of the attached item lib
+				foreach (DgnFile libFile in libFileEnumerator)
 				{
-					duLib = ItemTypeLibrary.FindByName(itemTypleLibName, libFile);
+					duLib = ItemTypeLibrary.FindByName(itemTypeLibName, libFile);
 					if (duLib != null)
 					{ break; }
 				}
@@ -218,7 +217,6 @@ namespace GaldaTo
 					stormSanConduit = duLib.GetItemTypeByName("SOLRIMEX_StormSanConduit");
 					utilityConduit = duLib.GetItemTypeByName("SOLRIMEX_UtilityConduit");
 
-					ModelIndexCollection modelIDs = currentDgnFile.GetModelIndexCollection();
 					List<int> gmModelsIDs = getGeometryModelIDs();
 					if (gmModelsIDs.Count() > 0)
 					{
@@ -231,10 +229,10 @@ namespace GaldaTo
 									GeometricModel gm = cnctn.GetActiveGeometricModel();
 									if (gm != null)
 									{
-										SubsurfaceModel smSubShareGeometry = SubsurfaceModel.Create(gm);
+										SubsurfaceModel subsurfaceModel = SubsurfaceModel.Create(gm);
 
 										#region Read Pipes Attachments
-										foreach (Bentley.Civil.Subsurface.SDKNet.Link link in smSubShareGeometry.GetLinks())
+										foreach (Bentley.Civil.Subsurface.SDKNet.Link link in subsurfaceModel.GetLinks())
 										{
 											#region Orifice Hunt
 											if (link.Name.Contains("G-12"))
@@ -249,7 +247,6 @@ namespace GaldaTo
 													instance.SelectClause = new SelectCriteria();
 													NamedValueAccessor<DgnSelectAllRelationshipsAccessor, bool>.SetIn(instance.SelectClause.ExtendedDataValueSetter, true);
 
-													IECRelationshipInstanceCollection relationshipInstances = instance.GetRelationshipInstances();
 													foreach (IECRelationshipInstance RelInst in instance.GetRelationshipInstances())
 													{
 													}
@@ -259,7 +256,7 @@ namespace GaldaTo
 														attributes.Add(propValue.AccessString);
 														classes.Add(instance.ClassDefinition.Name);
 														string valueString = "";
-														bool valueReading = propValue.TryGetStringValue(out valueString);
+														propValue.TryGetStringValue(out valueString);
 														values.Add(valueString);
 														finals.Add(propValue.AccessString + "__" + valueString + "__" + instance.ClassDefinition.Name);
 													}
@@ -339,7 +336,7 @@ namespace GaldaTo
 										#endregion
 										#region Read Structures Attachments
 
-										IEnumerable<Bentley.Civil.Subsurface.SDKNet.Node> nodes = smSubShareGeometry.GetNodes();
+										IEnumerable<Bentley.Civil.Subsurface.SDKNet.Node> nodes = subsurfaceModel.GetNodes();
 										foreach (Bentley.Civil.Subsurface.SDKNet.Node node in nodes)
 										{
 											// Only storm and sanitary structures are collected.
@@ -352,12 +349,12 @@ namespace GaldaTo
 													if (customStormSanNode.GetCustomItem("SOLRIMEX_DU", "SOLRIMEX_StormSanNode") != null)
 													{customStormSanNode.GetCustomItem("SOLRIMEX_DU", "SOLRIMEX_StormSanNode").Delete();}
 													IDgnECInstance existingFDItemtypeValues = null;
-													CustomItemHost customStormSanConduitFD = new CustomItemHost(node.FeatureDefinition.Element, false);
-													if (customStormSanConduitFD.GetCustomItem("SOLRIMEX_DU", "SOLRIMEX_StormSanNode") != null)
+													CustomItemHost customStormSanNodeFD = new CustomItemHost(node.FeatureDefinition.Element, false);
+													if (customStormSanNodeFD.GetCustomItem("SOLRIMEX_DU", "SOLRIMEX_StormSanNode") != null)
 													{
 														try
 														{
-															existingFDItemtypeValues = customStormSanConduitFD.GetCustomItem("SOLRIMEX_DU", "SOLRIMEX_StormSanNode");
+															existingFDItemtypeValues = customStormSanNodeFD.GetCustomItem("SOLRIMEX_DU", "SOLRIMEX_StormSanNode");
 
 														}
 														catch { }
@@ -397,13 +394,13 @@ namespace GaldaTo
 			List<int> result = new List<int>();
 			try
 			{
-				DgnFile activeDgnModel = Session.Instance.GetActiveDgnFile();
-				ModelIndexCollection modelIDs = activeDgnModel.GetModelIndexCollection();
+				DgnFile activeDgnFile = Session.Instance.GetActiveDgnFile();
+				ModelIndexCollection modelIDs = activeDgnFile.GetModelIndexCollection();
 				foreach (ModelIndex model in modelIDs)
 				{
 					if ((model.Is3D == false) && (model.ModelType == DgnModelType.Normal))
 					{
-						using (ConsensusConnection cnctn = new ConsensusConnection(activeDgnModel.FindLoadedModelById((ModelId)model.Id)))
+						using (ConsensusConnection cnctn = new ConsensusConnection(activeDgnFile.FindLoadedModelById((ModelId)model.Id)))
 						{
 							if (cnctn != null)
 							{
@@ -424,16 +421,16 @@ namespace GaldaTo
 
 		public static List<Models.DUItemTypeInstance> GetDUItemTypeInstances()
 		{
-			string itemTypleLibName = "SOLRIMEX_DU";
+			string itemTypeLibName = "SOLRIMEX_DU";
 			// Calling this runs GetDUFeatures first, which deletes the items on the collected
 			// pipes and structures before the search below.
-			List<Models.DUFeature> gmItemTypes = GetDUFeatures();
+			List<Models.DUFeature> duFeatures = GetDUFeatures();
 			List<Models.DUItemTypeInstance> result = new List<Models.DUItemTypeInstance>();
 
 			try
 			{
 				FindInstancesScope scope = FindInstancesScope.CreateScope(Session.Instance.GetActiveDgnFile(), new FindInstancesScopeOption(DgnECHostType.All, false));
-				var schema = DgnECManager.Manager.LocateSchemaInScope(scope, "DgnCustomItemTypes_" + itemTypleLibName, 1, 0, SchemaMatchType.LatestCompatible);
+				var schema = DgnECManager.Manager.LocateSchemaInScope(scope, "DgnCustomItemTypes_" + itemTypeLibName, 1, 0, SchemaMatchType.LatestCompatible);
 				var setOut = new List<Bentley.ECObjects.Schema.IECClass>();
 				Bentley.ECObjects.Schema.IECClass[] activeClasses;
 				// With no schema the class array is empty, so the query looks for no classes.
@@ -454,15 +451,12 @@ namespace GaldaTo
 
 				DgnECInstanceCollection instances = DgnECManager.Manager.FindInstances(FindInstancesScope.CreateScope(Session.Instance.GetActiveDgnFile(), cMScopeOption), query);
 
-				List<IDgnECInstance> cData = new List<IDgnECInstance>();
-				List<IDgnECInstance> cNotData = new List<IDgnECInstance>();
-
 				List<int> GMIDs = getGeometryModelIDs();
 
 				foreach (IDgnECInstance curinstance in instances)
 				{
 					// Dump these instances with identical DataFeatures IDs in the newly populated list.
-					if (gmItemTypes.Exists(x => x.ElemID == (long)curinstance.Element.ElementId))
+					if (duFeatures.Exists(x => x.ElemID == (long)curinstance.Element.ElementId))
 					{
 						continue;
 					}
@@ -518,9 +512,9 @@ namespace GaldaTo
 		/// </summary>
 		public static double ConvertUORToMeter(double num)
 		{
-			bool isSSOT = false;
-			getORDVersion(out isSSOT);
-			if (isSSOT) return num;
+			bool coordsInMeters = false;
+			getORDVersion(out coordsInMeters);
+			if (coordsInMeters) return num;
 			
 			ModelInfo mInfo = Session.Instance.GetActiveDgnModel().GetModelInfo();
 			return num / mInfo.UorPerMeter;

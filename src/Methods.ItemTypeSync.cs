@@ -26,32 +26,30 @@ namespace GaldaTo
 		/// </summary>
 		public static void attachMissingITInstances()
 		{
-			string project_id = "SOLRIMEX_DU";
+			string itemTypeLibName = "SOLRIMEX_DU";
 
 			DgnFile activedgn = Session.Instance.GetActiveDgnFile();
 
 			// The library is looked up in the active file first, then in the DgnLibs; the first
 			// library that contains it is used.
-			ItemTypeLibrary itemtypelibraryold = ItemTypeLibrary.FindByName(project_id, activedgn);
+			ItemTypeLibrary itemTypeLibrary = ItemTypeLibrary.FindByName(itemTypeLibName, activedgn);
 
-			if (itemtypelibraryold == null)
+			if (itemTypeLibrary == null)
 			{
-				var q = new DgnLibIterator((DgnLibSelector)512);
+				var libIterator = new DgnLibIterator(DgnLibSelector.Attached);
 
-				foreach (DgnFile lib in q)
+				foreach (DgnFile lib in libIterator)
 				{
-					string name = lib.GetFileName();
+					itemTypeLibrary = ItemTypeLibrary.FindByName(itemTypeLibName, lib);
 
-					itemtypelibraryold = ItemTypeLibrary.FindByName(project_id, lib);
-
-					if (itemtypelibraryold != null)
+					if (itemTypeLibrary != null)
 					{
 						break;
 					}
 				}
 			}
 
-			if (itemtypelibraryold != null)
+			if (itemTypeLibrary != null)
 			{
 				ItemType ItemTypeStormSanNode = null;
 
@@ -63,21 +61,21 @@ namespace GaldaTo
 				// whole pass; elements already handled keep their new attachments.
 				try
 				{
-					ItemTypeStormSanNode = itemtypelibraryold.GetItemTypeByName("SOLRIMEX_StormSanNode");
+					ItemTypeStormSanNode = itemTypeLibrary.GetItemTypeByName("SOLRIMEX_StormSanNode");
 
-					ItemTypeStormSanConduit = itemtypelibraryold.GetItemTypeByName("SOLRIMEX_StormSanConduit");
+					ItemTypeStormSanConduit = itemTypeLibrary.GetItemTypeByName("SOLRIMEX_StormSanConduit");
 
-					ItemTypeUtilityConduit = itemtypelibraryold.GetItemTypeByName("SOLRIMEX_UtilityConduit");
+					ItemTypeUtilityConduit = itemTypeLibrary.GetItemTypeByName("SOLRIMEX_UtilityConduit");
 
 					List<DUFeature> dUFeatures = GetDUFeatures();
 
-					LoadedModelsCollection dgnModelRefs2 = activedgn.GetLoadedModelsCollection();
+					LoadedModelsCollection loadedModels = activedgn.GetLoadedModelsCollection();
 
-					foreach (DgnModel dgnmodel in dgnModelRefs2)
+					foreach (DgnModel dgnmodel in loadedModels)
 					{
-						ModelElementsCollection zz = dgnmodel.GetElements();
+						ModelElementsCollection elements = dgnmodel.GetElements();
 
-						foreach (Element curelem in zz)
+						foreach (Element curelem in elements)
 						{
 							// Check to see if element exists in the List of features that contain one of the 3 SOLRIMEX ItemTypes
 							if (dUFeatures.Exists(x => x.ElemID == (long)curelem.ElementId))
@@ -174,23 +172,23 @@ namespace GaldaTo
 					if (dUStormSewInstances.Exists(x => x.ElemDesc == curITInstance.ElemDesc && x.isGeometryModelInstance == true ))
 					{
 						// perform the sync 
-						DUItemTypeInstance dreferencedUStormSewInstance = dUStormSewInstances.Find(x => x.ElemDesc == curITInstance.ElemDesc && x.isGeometryModelInstance == true );
+						DUItemTypeInstance referencedDUStormSewInstance = dUStormSewInstances.Find(x => x.ElemDesc == curITInstance.ElemDesc && x.isGeometryModelInstance == true );
 						// Only instances of the same item type are synced, so the access strings
 						// are expected to match on both sides.
-						if (curITInstance.ItemTypeName == dreferencedUStormSewInstance.ItemTypeName)
+						if (curITInstance.ItemTypeName == referencedDUStormSewInstance.ItemTypeName)
 						{
 							if (curITInstance.ItemtypeValues != null)
 							{
-								foreach (IECPropertyValue zitem in curITInstance.ItemtypeValues)
+								foreach (IECPropertyValue propValue in curITInstance.ItemtypeValues)
 								{
 									// Check to see if value is read only
-									if (zitem.IsReadOnly == false)
+									if (propValue.IsReadOnly == false)
 									{
 
 										// Values are copied by type label, so properties of any
 										// other type, such as Boolean, are not touched by the
 										// sync.
-										if (zitem.Type.DisplayLabel == "Double")
+										if (propValue.Type.DisplayLabel == "Double")
 										{
 
 											try
@@ -199,29 +197,29 @@ namespace GaldaTo
                                                 // instance, or has another type there, throws; the
                                                 // catch leaves this value unchanged and the loop
                                                 // moves on to the next property.
-                                                zitem.DoubleValue = dreferencedUStormSewInstance.ItemtypeValues.GetPropertyValue(zitem.AccessString).DoubleValue;
+                                                propValue.DoubleValue = referencedDUStormSewInstance.ItemtypeValues.GetPropertyValue(propValue.AccessString).DoubleValue;
 											}
 											catch
 											{
 
 											}
 										}
-										else if (zitem.Type.DisplayLabel == "String")
+										else if (propValue.Type.DisplayLabel == "String")
 										{
 											try
 											{
-												zitem.StringValue = dreferencedUStormSewInstance.ItemtypeValues.GetPropertyValue(zitem.AccessString).StringValue;
+												propValue.StringValue = referencedDUStormSewInstance.ItemtypeValues.GetPropertyValue(propValue.AccessString).StringValue;
 											}
 											catch
 											{
 
 											}
 										}
-										else if (zitem.Type.DisplayLabel == "Integer")
+										else if (propValue.Type.DisplayLabel == "Integer")
 										{
 											try
 											{
-												zitem.IntValue = dreferencedUStormSewInstance.ItemtypeValues.GetPropertyValue(zitem.AccessString).IntValue;
+												propValue.IntValue = referencedDUStormSewInstance.ItemtypeValues.GetPropertyValue(propValue.AccessString).IntValue;
 											}
 											catch
 											{
@@ -288,12 +286,12 @@ namespace GaldaTo
 					if (dUFeature.Exists(x => x.ElemDesc == curITInstance.ElemDesc))
 					{
                         // perform the sync 
-                        DUFeature dreferencedDUFeature = dUFeature.Find(x => x.ElemDesc == curITInstance.ElemDesc );
+                        DUFeature referencedDUFeature = dUFeature.Find(x => x.ElemDesc == curITInstance.ElemDesc );
                         // When either side has no item type values, nothing is set or written for
                         // this instance.
-                        if ( dreferencedDUFeature.FDItemtypeValues != null && curITInstance.ItemtypeValues != null)
+                        if ( referencedDUFeature.FDItemtypeValues != null && curITInstance.ItemtypeValues != null)
 						{
-							IDgnECInstance FDValues = dreferencedDUFeature.FDItemtypeValues;	
+							IDgnECInstance FDValues = referencedDUFeature.FDItemtypeValues;	
 
 							// The class display label selects which properties are copied;
 							// instances of any other class are written back with no values set.

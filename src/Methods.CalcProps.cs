@@ -15,14 +15,12 @@ namespace GaldaTo
     {
         public static void setCalcProps(bool multiplySlope)
         {
-            DgnECManager DgnECManger = DgnECManager.Manager;
-            Bentley.DgnPlatformNET.DgnFile dgn = Session.Instance.GetActiveDgnFile();
+            DgnECManager ecManager = DgnECManager.Manager;
             List<DUItemTypeInstance> allInstances = GetDUItemTypeInstances();
             List<DUFeature> allDUFeatures = GetDUFeatures();
             List<Alignment> allAlignments = GetAlignments();
             List<PointEntity2d> allNodes = GetNodePoints();
-            int precision = 2;
-            precision = GetModelPrecision(Session.Instance.GetActiveDgnModel());
+            int precision = GetModelPrecision(Session.Instance.GetActiveDgnModel());
             foreach (var curDUFeature in allDUFeatures)
             {
             }
@@ -41,7 +39,7 @@ namespace GaldaTo
                     continue;
                 }
                 DUFeature curDUFeature = allDUFeatures.Find(x => x.ElemDesc == curITInstance.ElemDesc);
-                Bentley.DgnPlatformNET.DgnEC.DgnECInstanceCollection elCollection = DgnECManger.GetElementProperties(curDUFeature.elem, Bentley.DgnPlatformNET.DgnEC.ECQueryProcessFlags.CatRelECClassWithCurve | Bentley.DgnPlatformNET.DgnEC.ECQueryProcessFlags.SkipDefaultInstanceContent);
+                Bentley.DgnPlatformNET.DgnEC.DgnECInstanceCollection elCollection = ecManager.GetElementProperties(curDUFeature.elem, Bentley.DgnPlatformNET.DgnEC.ECQueryProcessFlags.CatRelECClassWithCurve | Bentley.DgnPlatformNET.DgnEC.ECQueryProcessFlags.SkipDefaultInstanceContent);
                 /////////////
                 //StormSanConduit
                 /////////////
@@ -207,7 +205,7 @@ namespace GaldaTo
                         //Rise x Span
                         else if (shape == "5")
                         {
-                            Bentley.ECObjects.Instance.IECPropertyValue rise = null;
+                            Bentley.ECObjects.Instance.IECPropertyValue span = null;
                             try
                             {
                                 curProperty = curECInstance.GetPropertyValue("ConduitRise");
@@ -218,7 +216,7 @@ namespace GaldaTo
                             }
                             try
                             {
-                                rise = curECInstance.GetPropertyValue("ConduitSpan");
+                                span = curECInstance.GetPropertyValue("ConduitSpan");
                             }
                             catch
                             {
@@ -232,7 +230,7 @@ namespace GaldaTo
                             {
                                 curPropertyItem = null;
                             }
-                            if (curProperty != null && rise != null && curPropertyItem != null)
+                            if (curProperty != null && span != null && curPropertyItem != null)
                             {
                                 if (!curPropertyItem.IsReadOnly)
                                 {
@@ -260,7 +258,7 @@ namespace GaldaTo
                                     /////
                                     //Span
                                     /////
-                                    propCustomAttrContainer = rise.Property.GetLocalPrimaryCustomAttributes();
+                                    propCustomAttrContainer = span.Property.GetLocalPrimaryCustomAttributes();
                                     CustomPropAttribute = propCustomAttrContainer.FirstOrDefault(x => x.ClassDefinition.Name.ToUpper() == "HaestadUnitSpecification".ToUpper());
                                     if (CustomPropAttribute != null)
                                     {
@@ -269,7 +267,7 @@ namespace GaldaTo
                                         {
                                             try
                                             {
-                                                double newLength = convertLengthNum(rise.DoubleValue, curCustomPropInstance.StringValue, "inches");
+                                                double newLength = convertLengthNum(span.DoubleValue, curCustomPropInstance.StringValue, "inches");
                                                 //round to nearst inches
                                                 fnlString2 = Math.Round(newLength, 0).ToString() + "\"";
                                             }
@@ -613,7 +611,7 @@ namespace GaldaTo
                     continue;
                 }
                 DUFeature curDUFeature = allDUFeatures.Find(x => x.ElemDesc == curITInstance.ElemDesc);
-                Bentley.DgnPlatformNET.DgnEC.DgnECInstanceCollection elCollection = DgnECManger.GetElementProperties(curDUFeature.elem, Bentley.DgnPlatformNET.DgnEC.ECQueryProcessFlags.CatRelECClassWithCurve | Bentley.DgnPlatformNET.DgnEC.ECQueryProcessFlags.SkipDefaultInstanceContent);
+                Bentley.DgnPlatformNET.DgnEC.DgnECInstanceCollection elCollection = ecManager.GetElementProperties(curDUFeature.elem, Bentley.DgnPlatformNET.DgnEC.ECQueryProcessFlags.CatRelECClassWithCurve | Bentley.DgnPlatformNET.DgnEC.ECQueryProcessFlags.SkipDefaultInstanceContent);
                 /////
                 //StormSanNode
                 /////
@@ -764,18 +762,18 @@ namespace GaldaTo
                                     {
                                         curPropertyItem = null;
                                     }
-                                    string lStr = "";
+                                    string offsetSide = "";
                                     if (num > 0)
                                     {
-                                        lStr = "RT";
+                                        offsetSide = "RT";
                                     }
                                     else if (num < 0)
                                     {
-                                        lStr = "LT";
+                                        offsetSide = "LT";
                                     }
                                     else
                                     {
-                                        lStr = "";
+                                        offsetSide = "";
                                     }
                                     if (curPropertyItem != null)
                                     {
@@ -783,7 +781,7 @@ namespace GaldaTo
                                         {
                                             try
                                             {
-                                                curPropertyItem.StringValue = lStr;
+                                                curPropertyItem.StringValue = offsetSide;
                                             }
                                             catch
                                             {
@@ -2698,363 +2696,363 @@ namespace GaldaTo
                     }
 
                     //Connected Pipes
-                    Bentley.ECObjects.Instance.IECPropertyValue Conduit1Size = null;
-                    Bentley.ECObjects.Instance.IECPropertyValue Conduit1Label = null;
-                    Bentley.ECObjects.Instance.IECPropertyValue Conduit1Invert = null;
-                    Bentley.ECObjects.Instance.IECPropertyValue Conduit1Prefix_Size = null;
-                    Bentley.ECObjects.Instance.IECPropertyValue Conduit1Direction = null;
+                    Bentley.ECObjects.Instance.IECPropertyValue ConduitSize = null;
+                    Bentley.ECObjects.Instance.IECPropertyValue ConduitLabel = null;
+                    Bentley.ECObjects.Instance.IECPropertyValue ConduitInvert = null;
+                    Bentley.ECObjects.Instance.IECPropertyValue ConduitPrefix_Size = null;
+                    Bentley.ECObjects.Instance.IECPropertyValue ConduitDirection = null;
                     string curStr_CP = "";
                     string curStr_CP_WithInverts = "";
-                    Conduit1Size = null;
-                    Conduit1Label = null;
-                    Conduit1Invert = null;
-                    Conduit1Prefix_Size = null;
-                    Conduit1Direction = null;
+                    ConduitSize = null;
+                    ConduitLabel = null;
+                    ConduitInvert = null;
+                    ConduitPrefix_Size = null;
+                    ConduitDirection = null;
                     try
                     {
-                        Conduit1Size = curITInstance.ItemtypeValues["Conduit1Size"];
+                        ConduitSize = curITInstance.ItemtypeValues["Conduit1Size"];
                     }
                     catch
                     {
-                        Conduit1Size = null;
+                        ConduitSize = null;
                     }
                     try
                     {
-                        Conduit1Label = curITInstance.ItemtypeValues["Conduit1Label"];
+                        ConduitLabel = curITInstance.ItemtypeValues["Conduit1Label"];
                     }
                     catch
                     {
-                        Conduit1Label = null;
+                        ConduitLabel = null;
                     }
                     try
                     {
-                        Conduit1Invert = curITInstance.ItemtypeValues["Conduit1Invert"];
+                        ConduitInvert = curITInstance.ItemtypeValues["Conduit1Invert"];
                     }
                     catch
                     {
-                        Conduit1Invert = null;
+                        ConduitInvert = null;
                     }
                     try
                     {
-                        Conduit1Prefix_Size = curITInstance.ItemtypeValues["Conduit1Prefix_Size"];
+                        ConduitPrefix_Size = curITInstance.ItemtypeValues["Conduit1Prefix_Size"];
                     }
                     catch
                     {
-                        Conduit1Prefix_Size = null;
+                        ConduitPrefix_Size = null;
                     }
                     try
                     {
-                        Conduit1Direction = curITInstance.ItemtypeValues["Conduit1Direction"];
+                        ConduitDirection = curITInstance.ItemtypeValues["Conduit1Direction"];
                     }
                     catch
                     {
-                        Conduit1Direction = null;
+                        ConduitDirection = null;
                     }
-                    if (Conduit1Size != null)
+                    if (ConduitSize != null)
                     {
-                        if (Conduit1Size.StringValue != "0")
+                        if (ConduitSize.StringValue != "0")
                         {
-                            if (Conduit1Label != null)
+                            if (ConduitLabel != null)
                             {
-                                curStr_CP = curStr_CP + "(IN) " + Conduit1Label.StringValue + ", ";
-                                if (Conduit1Invert != null && Conduit1Prefix_Size != null && Conduit1Direction != null)
+                                curStr_CP = curStr_CP + "(IN) " + ConduitLabel.StringValue + ", ";
+                                if (ConduitInvert != null && ConduitPrefix_Size != null && ConduitDirection != null)
                                 {
-                                    curStr_CP_WithInverts = curStr_CP_WithInverts + "(IN) " + Conduit1Label.StringValue + " " + Conduit1Prefix_Size.StringValue + " " + Conduit1Direction.StringValue + " " + Math.Round(Conduit1Invert.DoubleValue, 2).ToString() + ", ";
+                                    curStr_CP_WithInverts = curStr_CP_WithInverts + "(IN) " + ConduitLabel.StringValue + " " + ConduitPrefix_Size.StringValue + " " + ConduitDirection.StringValue + " " + Math.Round(ConduitInvert.DoubleValue, 2).ToString() + ", ";
                                 }
                             }
                         }
                     }
-                    Conduit1Size = null;
-                    Conduit1Label = null;
-                    Conduit1Invert = null;
-                    Conduit1Prefix_Size = null;
-                    Conduit1Direction = null;
+                    ConduitSize = null;
+                    ConduitLabel = null;
+                    ConduitInvert = null;
+                    ConduitPrefix_Size = null;
+                    ConduitDirection = null;
                     try
                     {
-                        Conduit1Size = curITInstance.ItemtypeValues["Conduit2Size"];
+                        ConduitSize = curITInstance.ItemtypeValues["Conduit2Size"];
                     }
                     catch
                     {
-                        Conduit1Size = null;
+                        ConduitSize = null;
                     }
                     try
                     {
-                        Conduit1Label = curITInstance.ItemtypeValues["Conduit2Label"];
+                        ConduitLabel = curITInstance.ItemtypeValues["Conduit2Label"];
                     }
                     catch
                     {
-                        Conduit1Label = null;
+                        ConduitLabel = null;
                     }
                     try
                     {
-                        Conduit1Invert = curITInstance.ItemtypeValues["Conduit2Invert"];
+                        ConduitInvert = curITInstance.ItemtypeValues["Conduit2Invert"];
                     }
                     catch
                     {
-                        Conduit1Invert = null;
+                        ConduitInvert = null;
                     }
                     try
                     {
-                        Conduit1Prefix_Size = curITInstance.ItemtypeValues["Conduit2Prefix_Size"];
+                        ConduitPrefix_Size = curITInstance.ItemtypeValues["Conduit2Prefix_Size"];
                     }
                     catch
                     {
-                        Conduit1Prefix_Size = null;
+                        ConduitPrefix_Size = null;
                     }
                     try
                     {
-                        Conduit1Direction = curITInstance.ItemtypeValues["Conduit2Direction"];
+                        ConduitDirection = curITInstance.ItemtypeValues["Conduit2Direction"];
                     }
                     catch
                     {
-                        Conduit1Direction = null;
+                        ConduitDirection = null;
                     }
-                    if (Conduit1Size != null)
+                    if (ConduitSize != null)
                     {
-                        if (Conduit1Size.StringValue != "0")
+                        if (ConduitSize.StringValue != "0")
                         {
-                            if (Conduit1Label != null)
+                            if (ConduitLabel != null)
                             {
-                                curStr_CP = curStr_CP + "(IN) " + Conduit1Label.StringValue + ", ";
-                                if (Conduit1Invert != null && Conduit1Prefix_Size != null && Conduit1Direction != null)
+                                curStr_CP = curStr_CP + "(IN) " + ConduitLabel.StringValue + ", ";
+                                if (ConduitInvert != null && ConduitPrefix_Size != null && ConduitDirection != null)
                                 {
-                                    curStr_CP_WithInverts = curStr_CP_WithInverts + "(IN) " + Conduit1Label.StringValue + " " + Conduit1Prefix_Size.StringValue + " " + Conduit1Direction.StringValue + " " + Math.Round(Conduit1Invert.DoubleValue, 2).ToString() + ", ";
+                                    curStr_CP_WithInverts = curStr_CP_WithInverts + "(IN) " + ConduitLabel.StringValue + " " + ConduitPrefix_Size.StringValue + " " + ConduitDirection.StringValue + " " + Math.Round(ConduitInvert.DoubleValue, 2).ToString() + ", ";
                                 }
                             }
                         }
                     }
-                    Conduit1Size = null;
-                    Conduit1Label = null;
-                    Conduit1Invert = null;
-                    Conduit1Prefix_Size = null;
-                    Conduit1Direction = null;
+                    ConduitSize = null;
+                    ConduitLabel = null;
+                    ConduitInvert = null;
+                    ConduitPrefix_Size = null;
+                    ConduitDirection = null;
                     try
                     {
-                        Conduit1Size = curITInstance.ItemtypeValues["Conduit3Size"];
+                        ConduitSize = curITInstance.ItemtypeValues["Conduit3Size"];
                     }
                     catch
                     {
-                        Conduit1Size = null;
+                        ConduitSize = null;
                     }
                     try
                     {
-                        Conduit1Label = curITInstance.ItemtypeValues["Conduit3Label"];
+                        ConduitLabel = curITInstance.ItemtypeValues["Conduit3Label"];
                     }
                     catch
                     {
-                        Conduit1Label = null;
+                        ConduitLabel = null;
                     }
                     try
                     {
-                        Conduit1Invert = curITInstance.ItemtypeValues["Conduit3Invert"];
+                        ConduitInvert = curITInstance.ItemtypeValues["Conduit3Invert"];
                     }
                     catch
                     {
-                        Conduit1Invert = null;
+                        ConduitInvert = null;
                     }
                     try
                     {
-                        Conduit1Prefix_Size = curITInstance.ItemtypeValues["Conduit3Prefix_Size"];
+                        ConduitPrefix_Size = curITInstance.ItemtypeValues["Conduit3Prefix_Size"];
                     }
                     catch
                     {
-                        Conduit1Prefix_Size = null;
+                        ConduitPrefix_Size = null;
                     }
                     try
                     {
-                        Conduit1Direction = curITInstance.ItemtypeValues["Conduit3Direction"];
+                        ConduitDirection = curITInstance.ItemtypeValues["Conduit3Direction"];
                     }
                     catch
                     {
-                        Conduit1Direction = null;
+                        ConduitDirection = null;
                     }
-                    if (Conduit1Size != null)
+                    if (ConduitSize != null)
                     {
-                        if (Conduit1Size.StringValue != "0")
+                        if (ConduitSize.StringValue != "0")
                         {
-                            if (Conduit1Label != null)
+                            if (ConduitLabel != null)
                             {
-                                curStr_CP = curStr_CP + "(IN) " + Conduit1Label.StringValue + ", ";
-                                if (Conduit1Invert != null && Conduit1Prefix_Size != null && Conduit1Direction != null)
+                                curStr_CP = curStr_CP + "(IN) " + ConduitLabel.StringValue + ", ";
+                                if (ConduitInvert != null && ConduitPrefix_Size != null && ConduitDirection != null)
                                 {
-                                    curStr_CP_WithInverts = curStr_CP_WithInverts + "(IN) " + Conduit1Label.StringValue + " " + Conduit1Prefix_Size.StringValue + " " + Conduit1Direction.StringValue + " " + Math.Round(Conduit1Invert.DoubleValue, 2).ToString() + ", ";
+                                    curStr_CP_WithInverts = curStr_CP_WithInverts + "(IN) " + ConduitLabel.StringValue + " " + ConduitPrefix_Size.StringValue + " " + ConduitDirection.StringValue + " " + Math.Round(ConduitInvert.DoubleValue, 2).ToString() + ", ";
                                 }
                             }
                         }
                     }
-                    Conduit1Size = null;
-                    Conduit1Label = null;
-                    Conduit1Invert = null;
-                    Conduit1Prefix_Size = null;
-                    Conduit1Direction = null;
+                    ConduitSize = null;
+                    ConduitLabel = null;
+                    ConduitInvert = null;
+                    ConduitPrefix_Size = null;
+                    ConduitDirection = null;
                     try
                     {
-                        Conduit1Size = curITInstance.ItemtypeValues["Conduit4Size"];
+                        ConduitSize = curITInstance.ItemtypeValues["Conduit4Size"];
                     }
                     catch
                     {
-                        Conduit1Size = null;
+                        ConduitSize = null;
                     }
                     try
                     {
-                        Conduit1Label = curITInstance.ItemtypeValues["Conduit4Label"];
+                        ConduitLabel = curITInstance.ItemtypeValues["Conduit4Label"];
                     }
                     catch
                     {
-                        Conduit1Label = null;
+                        ConduitLabel = null;
                     }
                     try
                     {
-                        Conduit1Invert = curITInstance.ItemtypeValues["Conduit4Invert"];
+                        ConduitInvert = curITInstance.ItemtypeValues["Conduit4Invert"];
                     }
                     catch
                     {
-                        Conduit1Invert = null;
+                        ConduitInvert = null;
                     }
                     try
                     {
-                        Conduit1Prefix_Size = curITInstance.ItemtypeValues["Conduit4Prefix_Size"];
+                        ConduitPrefix_Size = curITInstance.ItemtypeValues["Conduit4Prefix_Size"];
                     }
                     catch
                     {
-                        Conduit1Prefix_Size = null;
+                        ConduitPrefix_Size = null;
                     }
                     try
                     {
-                        Conduit1Direction = curITInstance.ItemtypeValues["Conduit4Direction"];
+                        ConduitDirection = curITInstance.ItemtypeValues["Conduit4Direction"];
                     }
                     catch
                     {
-                        Conduit1Direction = null;
+                        ConduitDirection = null;
                     }
-                    if (Conduit1Size != null)
+                    if (ConduitSize != null)
                     {
-                        if (Conduit1Size.StringValue != "0")
+                        if (ConduitSize.StringValue != "0")
                         {
-                            if (Conduit1Label != null)
+                            if (ConduitLabel != null)
                             {
-                                curStr_CP = curStr_CP + "(IN) " + Conduit1Label.StringValue + ", ";
-                                if (Conduit1Invert != null && Conduit1Prefix_Size != null && Conduit1Direction != null)
+                                curStr_CP = curStr_CP + "(IN) " + ConduitLabel.StringValue + ", ";
+                                if (ConduitInvert != null && ConduitPrefix_Size != null && ConduitDirection != null)
                                 {
-                                    curStr_CP_WithInverts = curStr_CP_WithInverts + "(IN) " + Conduit1Label.StringValue + " " + Conduit1Prefix_Size.StringValue + " " + Conduit1Direction.StringValue + " " + Math.Round(Conduit1Invert.DoubleValue, 2).ToString() + ", ";
+                                    curStr_CP_WithInverts = curStr_CP_WithInverts + "(IN) " + ConduitLabel.StringValue + " " + ConduitPrefix_Size.StringValue + " " + ConduitDirection.StringValue + " " + Math.Round(ConduitInvert.DoubleValue, 2).ToString() + ", ";
                                 }
                             }
                         }
                     }
-                    Conduit1Size = null;
-                    Conduit1Label = null;
-                    Conduit1Invert = null;
-                    Conduit1Prefix_Size = null;
-                    Conduit1Direction = null;
+                    ConduitSize = null;
+                    ConduitLabel = null;
+                    ConduitInvert = null;
+                    ConduitPrefix_Size = null;
+                    ConduitDirection = null;
                     try
                     {
-                        Conduit1Size = curITInstance.ItemtypeValues["Conduit5Size"];
+                        ConduitSize = curITInstance.ItemtypeValues["Conduit5Size"];
                     }
                     catch
                     {
-                        Conduit1Size = null;
+                        ConduitSize = null;
                     }
                     try
                     {
-                        Conduit1Label = curITInstance.ItemtypeValues["Conduit5Label"];
+                        ConduitLabel = curITInstance.ItemtypeValues["Conduit5Label"];
                     }
                     catch
                     {
-                        Conduit1Label = null;
+                        ConduitLabel = null;
                     }
                     try
                     {
-                        Conduit1Invert = curITInstance.ItemtypeValues["Conduit5Invert"];
+                        ConduitInvert = curITInstance.ItemtypeValues["Conduit5Invert"];
                     }
                     catch
                     {
-                        Conduit1Invert = null;
+                        ConduitInvert = null;
                     }
                     try
                     {
-                        Conduit1Prefix_Size = curITInstance.ItemtypeValues["Conduit5Prefix_Size"];
+                        ConduitPrefix_Size = curITInstance.ItemtypeValues["Conduit5Prefix_Size"];
                     }
                     catch
                     {
-                        Conduit1Prefix_Size = null;
+                        ConduitPrefix_Size = null;
                     }
                     try
                     {
-                        Conduit1Direction = curITInstance.ItemtypeValues["Conduit5Direction"];
+                        ConduitDirection = curITInstance.ItemtypeValues["Conduit5Direction"];
                     }
                     catch
                     {
-                        Conduit1Direction = null;
+                        ConduitDirection = null;
                     }
-                    if (Conduit1Size != null)
+                    if (ConduitSize != null)
                     {
-                        if (Conduit1Size.StringValue != "0")
+                        if (ConduitSize.StringValue != "0")
                         {
-                            if (Conduit1Label != null)
+                            if (ConduitLabel != null)
                             {
-                                curStr_CP = curStr_CP + "(IN) " + Conduit1Label.StringValue + ", ";
-                                if (Conduit1Invert != null && Conduit1Prefix_Size != null && Conduit1Direction != null)
+                                curStr_CP = curStr_CP + "(IN) " + ConduitLabel.StringValue + ", ";
+                                if (ConduitInvert != null && ConduitPrefix_Size != null && ConduitDirection != null)
                                 {
-                                    curStr_CP_WithInverts = curStr_CP_WithInverts + "(IN) " + Conduit1Label.StringValue + " " + Conduit1Prefix_Size.StringValue + " " + Conduit1Direction.StringValue + " " + Math.Round(Conduit1Invert.DoubleValue, 2).ToString() + ", ";
+                                    curStr_CP_WithInverts = curStr_CP_WithInverts + "(IN) " + ConduitLabel.StringValue + " " + ConduitPrefix_Size.StringValue + " " + ConduitDirection.StringValue + " " + Math.Round(ConduitInvert.DoubleValue, 2).ToString() + ", ";
                                 }
                             }
                         }
                     }
-                    Conduit1Size = null;
-                    Conduit1Label = null;
-                    Conduit1Invert = null;
-                    Conduit1Prefix_Size = null;
-                    Conduit1Direction = null;
+                    ConduitSize = null;
+                    ConduitLabel = null;
+                    ConduitInvert = null;
+                    ConduitPrefix_Size = null;
+                    ConduitDirection = null;
                     try
                     {
-                        Conduit1Size = curITInstance.ItemtypeValues["OutgoingConduitSize"];
+                        ConduitSize = curITInstance.ItemtypeValues["OutgoingConduitSize"];
                     }
                     catch
                     {
-                        Conduit1Size = null;
+                        ConduitSize = null;
                     }
                     try
                     {
-                        Conduit1Label = curITInstance.ItemtypeValues["OutgoingConduitLabel"];
+                        ConduitLabel = curITInstance.ItemtypeValues["OutgoingConduitLabel"];
                     }
                     catch
                     {
-                        Conduit1Label = null;
+                        ConduitLabel = null;
                     }
                     try
                     {
-                        Conduit1Invert = curITInstance.ItemtypeValues["OutgoingConduitInvert"];
+                        ConduitInvert = curITInstance.ItemtypeValues["OutgoingConduitInvert"];
                     }
                     catch
                     {
-                        Conduit1Invert = null;
+                        ConduitInvert = null;
                     }
                     try
                     {
-                        Conduit1Prefix_Size = curITInstance.ItemtypeValues["OutgoingConduitPrefix_Size"];
+                        ConduitPrefix_Size = curITInstance.ItemtypeValues["OutgoingConduitPrefix_Size"];
                     }
                     catch
                     {
-                        Conduit1Prefix_Size = null;
+                        ConduitPrefix_Size = null;
                     }
                     try
                     {
-                        Conduit1Direction = curITInstance.ItemtypeValues["OutgoingConduitDirection"];
+                        ConduitDirection = curITInstance.ItemtypeValues["OutgoingConduitDirection"];
                     }
                     catch
                     {
-                        Conduit1Direction = null;
+                        ConduitDirection = null;
                     }
-                    if (Conduit1Size != null)
+                    if (ConduitSize != null)
                     {
-                        if (Conduit1Size.StringValue != "0")
+                        if (ConduitSize.StringValue != "0")
                         {
-                            if (Conduit1Label != null)
+                            if (ConduitLabel != null)
                             {
-                                curStr_CP = curStr_CP + "(OUT) " + Conduit1Label.StringValue + ", ";
-                                if (Conduit1Invert != null && Conduit1Prefix_Size != null && Conduit1Direction != null)
+                                curStr_CP = curStr_CP + "(OUT) " + ConduitLabel.StringValue + ", ";
+                                if (ConduitInvert != null && ConduitPrefix_Size != null && ConduitDirection != null)
                                 {
-                                    curStr_CP_WithInverts = curStr_CP_WithInverts + "(OUT) " + Conduit1Label.StringValue + " " + Conduit1Prefix_Size.StringValue + " " + Conduit1Direction.StringValue + " " + Math.Round(Conduit1Invert.DoubleValue, 2).ToString() + ", ";
+                                    curStr_CP_WithInverts = curStr_CP_WithInverts + "(OUT) " + ConduitLabel.StringValue + " " + ConduitPrefix_Size.StringValue + " " + ConduitDirection.StringValue + " " + Math.Round(ConduitInvert.DoubleValue, 2).ToString() + ", ";
                                 }
                             }
                         }

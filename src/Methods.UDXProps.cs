@@ -21,17 +21,15 @@ namespace GaldaTo
     /// </summary>
     public static void removeExtraITInstances()
     {
-      string disciplineName = "SOLRIMEX_DU";
+      string itemTypeLibName = "SOLRIMEX_DU";
       var duElements = GetDUFeatures();
-
-      List<DUItemTypeInstance> duItemTypes = new List<DUItemTypeInstance>();
 
       try
         {
           // Finds the schema (version 1.0, latest compatible) in every host type. Instances are
           // searched on elements only, further down.
           Bentley.DgnPlatformNET.DgnEC.FindInstancesScope scope = Bentley.DgnPlatformNET.DgnEC.FindInstancesScope.CreateScope(Session.Instance.GetActiveDgnFile(), new Bentley.DgnPlatformNET.DgnEC.FindInstancesScopeOption(Bentley.DgnPlatformNET.DgnEC.DgnECHostType.All, false));
-          var itemtypeschema = Bentley.DgnPlatformNET.DgnEC.DgnECManager.Manager.LocateSchemaInScope(scope, "DgnCustomItemTypes_" + disciplineName, 1, 0, Bentley.ECObjects.Schema.SchemaMatchType.LatestCompatible);
+          var itemtypeschema = Bentley.DgnPlatformNET.DgnEC.DgnECManager.Manager.LocateSchemaInScope(scope, "DgnCustomItemTypes_" + itemTypeLibName, 1, 0, Bentley.ECObjects.Schema.SchemaMatchType.LatestCompatible);
 
           List<IECClass> list = new List<IECClass>();
 
@@ -60,10 +58,6 @@ namespace GaldaTo
           options.SearchPublicChildren = true;
 
           var elementCollection = Bentley.DgnPlatformNET.DgnEC.DgnECManager.Manager.FindInstances(Bentley.DgnPlatformNET.DgnEC.FindInstancesScope.CreateScope(Session.Instance.GetActiveDgnFile(), options), ecQuery);
-          var instancelist = new List<IDgnECInstance>();
-          var instancestremove = new List<IDgnECInstance>();
-
-          var geomMIDs = getGeometryModelIDs();
 
           foreach (var curinstance in elementCollection)
           {
@@ -94,12 +88,8 @@ namespace GaldaTo
     /// </summary>
     public static void setUDXProps()
     {
-      DgnFile _dgnFile = Session.Instance.GetActiveDgnFile();
-
       var exItemTypes = GetDUItemTypeInstances();
       var duElements = GetDUFeatures();
-      var Alignments = GetAlignments();
-      var NodePoints = GetNodePoints();
 
 
 
@@ -111,9 +101,9 @@ namespace GaldaTo
         if (!curITInstance.isGeometryModelInstance)
           continue;
 
-        IECPropertyValue pval = null;
-        IECPropertyValue pvalfinal = null;
-        IDgnECInstance newinst = null;
+        IECPropertyValue sourceValue = null;
+        IECPropertyValue targetValue = null;
+        IDgnECInstance presentationInstance = null;
 
         if (curITInstance.ItemtypeValues == null)
           continue;
@@ -138,54 +128,54 @@ namespace GaldaTo
 
           try
           {
-            // Start and stop node names are read here, before newinst is reassigned to the conduit
+            // Start and stop node names are read here, before presentationInstance is reassigned to the conduit
             // manager instance below. Moving this block after that reassignment would look up the
             // node properties on the wrong instance. First throws when no class matches, and the
             // catch turns that into null.
-            newinst = eltProps.First(x => x.ClassDefinition.Name == "CLASS_SU_Link_Presentation");
+            presentationInstance = eltProps.First(x => x.ClassDefinition.Name == "CLASS_SU_Link_Presentation");
           }
           catch
           {
-            newinst = null;
+            presentationInstance = null;
           }
 
-          if (newinst != null)
+          if (presentationInstance != null)
           {
-            pval = null;
-            pvalfinal = null;
+            sourceValue = null;
+            targetValue = null;
             try
             {
-              pval = newinst.GetPropertyValue("PROP_SU_StartNode");
+              sourceValue = presentationInstance.GetPropertyValue("PROP_SU_StartNode");
             }
             catch
             {
-              pval = null;
+              sourceValue = null;
             }
-            if (pval != null)
+            if (sourceValue != null)
             {
               try
               {
-                strStartNode = pval.StringValue;
+                strStartNode = sourceValue.StringValue;
               }
               catch { }
             }
 
 
-            pval = null;
-            pvalfinal = null;
+            sourceValue = null;
+            targetValue = null;
             try
             {
-              pval = newinst.GetPropertyValue("PROP_SU_StopNode");
+              sourceValue = presentationInstance.GetPropertyValue("PROP_SU_StopNode");
             }
             catch
             {
-              pval = null;
+              sourceValue = null;
             }
-            if (pval != null)
+            if (sourceValue != null)
             {
               try
               {
-                strStopNode = pval.StringValue;
+                strStopNode = sourceValue.StringValue;
               }
               catch { }
             }
@@ -195,87 +185,87 @@ namespace GaldaTo
 
           try
           {
-            newinst = eltProps.First(x => x.ClassDefinition.Name == "ConduitElementManager_Presentation");
+            presentationInstance = eltProps.First(x => x.ClassDefinition.Name == "ConduitElementManager_Presentation");
           }
           catch
           {
-            newinst = null;
+            presentationInstance = null;
           }
 
-          if (newinst != null)
+          if (presentationInstance != null)
           {
 
-            pval = null;
-            pvalfinal = null;
+            sourceValue = null;
+            targetValue = null;
 
             try
             {
-              pval = curITInstance.ItemtypeValues["Type"];
+              sourceValue = curITInstance.ItemtypeValues["Type"];
             }
             catch
             {
-              pval = null;
+              sourceValue = null;
             }
 
             try
             {
-              pvalfinal = newinst.GetPropertyValue("Type_SOLRIMEX");
+              targetValue = presentationInstance.GetPropertyValue("Type_SOLRIMEX");
             }
             catch
             {
-              pvalfinal = null;
+              targetValue = null;
             }
 
-            if (pval != null && pvalfinal != null)
+            if (sourceValue != null && targetValue != null)
             {
-              if (!pvalfinal.IsReadOnly)
+              if (!targetValue.IsReadOnly)
               {
                 try
                 {
-                  pvalfinal.StringValue = pval.StringValue;
+                  targetValue.StringValue = sourceValue.StringValue;
                 }
                 catch { }
               }
 
             }
 
-            pval = null;
-            pvalfinal = null;
+            sourceValue = null;
+            targetValue = null;
 
             try
             {
               // For conduits, the Suffix value is what fills the existing-action property.
-              pval = curITInstance.ItemtypeValues["Suffix"];
+              sourceValue = curITInstance.ItemtypeValues["Suffix"];
             }
             catch
             {
-              pval = null;
+              sourceValue = null;
             }
 
             try
             {
-              pvalfinal = newinst.GetPropertyValue("Existing_Action_SOLRIMEX");
+              targetValue = presentationInstance.GetPropertyValue("Existing_Action_SOLRIMEX");
             }
             catch
             {
-              pvalfinal = null;
+              targetValue = null;
             }
 
-            if (pval != null && pvalfinal != null)
+            if (sourceValue != null && targetValue != null)
             {
-              if (!pvalfinal.IsReadOnly)
+              if (!targetValue.IsReadOnly)
               {
                 try
                 {
-                  pvalfinal.StringValue = pval.StringValue;
+                  targetValue.StringValue = sourceValue.StringValue;
                 }
                 catch { }
               }
             }
 
 
-            pval = null;
-            pvalfinal = null;
+            sourceValue = null;
+            targetValue = null;
 
             // An empty node name means the link property was missing or unreadable. In that case
             // no node lookup is made.
@@ -290,29 +280,29 @@ namespace GaldaTo
 
                 try
                 {
-                  pval = curnode.ItemtypeValues["Station"];
+                  sourceValue = curnode.ItemtypeValues["Station"];
                 }
                 catch
                 {
-                  pval = null;
+                  sourceValue = null;
                 }
 
                 try
                 {
-                  pvalfinal = newinst.GetPropertyValue("Start_Station_SOLRIMEX");
+                  targetValue = presentationInstance.GetPropertyValue("Start_Station_SOLRIMEX");
                 }
                 catch
                 {
-                  pvalfinal = null;
+                  targetValue = null;
                 }
 
-                if (pval != null && pvalfinal != null)
+                if (sourceValue != null && targetValue != null)
                 {
-                  if (!pvalfinal.IsReadOnly)
+                  if (!targetValue.IsReadOnly)
                   {
                     try
                     {
-                      pvalfinal.StringValue = pval.StringValue;
+                      targetValue.StringValue = sourceValue.StringValue;
                     }
                     catch { }
                   }
@@ -321,31 +311,31 @@ namespace GaldaTo
 
                 try
                 {
-                  pval = curnode.ItemtypeValues["Offset"];
+                  sourceValue = curnode.ItemtypeValues["Offset"];
                 }
                 catch
                 {
-                  pval = null;
+                  sourceValue = null;
                 }
 
                 try
                 {
-                  pvalfinal = newinst.GetPropertyValue("Start_Offset_SOLRIMEX");
+                  targetValue = presentationInstance.GetPropertyValue("Start_Offset_SOLRIMEX");
                 }
                 catch
                 {
-                  pvalfinal = null;
+                  targetValue = null;
                 }
 
-                if (pval != null && pvalfinal != null)
+                if (sourceValue != null && targetValue != null)
                 {
-                  if (!pvalfinal.IsReadOnly)
+                  if (!targetValue.IsReadOnly)
                   {
                     try
                     {
                       // Conduit offsets are copied as doubles, while the node branch below copies
                       // its offsets as strings.
-                      pvalfinal.DoubleValue = pval.DoubleValue;
+                      targetValue.DoubleValue = sourceValue.DoubleValue;
                     }
                     catch { }
                   }
@@ -356,29 +346,29 @@ namespace GaldaTo
 
                 try
                 {
-                  pval = curnode.ItemtypeValues["BaselineName"];
+                  sourceValue = curnode.ItemtypeValues["BaselineName"];
                 }
                 catch
                 {
-                  pval = null;
+                  sourceValue = null;
                 }
 
                 try
                 {
-                  pvalfinal = newinst.GetPropertyValue("Start_BLFeatureName_SOLRIMEX");
+                  targetValue = presentationInstance.GetPropertyValue("Start_BLFeatureName_SOLRIMEX");
                 }
                 catch
                 {
-                  pvalfinal = null;
+                  targetValue = null;
                 }
 
-                if (pval != null && pvalfinal != null)
+                if (sourceValue != null && targetValue != null)
                 {
-                  if (!pvalfinal.IsReadOnly)
+                  if (!targetValue.IsReadOnly)
                   {
                     try
                     {
-                      pvalfinal.StringValue = pval.StringValue;
+                      targetValue.StringValue = sourceValue.StringValue;
                     }
                     catch { }
                   }
@@ -388,8 +378,8 @@ namespace GaldaTo
               }
             }
 
-            pval = null;
-            pvalfinal = null;
+            sourceValue = null;
+            targetValue = null;
 
             if (strStopNode != "")
             {
@@ -399,29 +389,29 @@ namespace GaldaTo
 
                 try
                 {
-                  pval = curnode.ItemtypeValues["Station"];
+                  sourceValue = curnode.ItemtypeValues["Station"];
                 }
                 catch
                 {
-                  pval = null;
+                  sourceValue = null;
                 }
 
                 try
                 {
-                  pvalfinal = newinst.GetPropertyValue("Stop_Station_SOLRIMEX");
+                  targetValue = presentationInstance.GetPropertyValue("Stop_Station_SOLRIMEX");
                 }
                 catch
                 {
-                  pvalfinal = null;
+                  targetValue = null;
                 }
 
-                if (pval != null && pvalfinal != null)
+                if (sourceValue != null && targetValue != null)
                 {
-                  if (!pvalfinal.IsReadOnly)
+                  if (!targetValue.IsReadOnly)
                   {
                     try
                     {
-                      pvalfinal.StringValue = pval.StringValue;
+                      targetValue.StringValue = sourceValue.StringValue;
                     }
                     catch { }
                   }
@@ -430,29 +420,29 @@ namespace GaldaTo
 
                 try
                 {
-                  pval = curnode.ItemtypeValues["Offset"];
+                  sourceValue = curnode.ItemtypeValues["Offset"];
                 }
                 catch
                 {
-                  pval = null;
+                  sourceValue = null;
                 }
 
                 try
                 {
-                  pvalfinal = newinst.GetPropertyValue("Stop_Offset_SOLRIMEX");
+                  targetValue = presentationInstance.GetPropertyValue("Stop_Offset_SOLRIMEX");
                 }
                 catch
                 {
-                  pvalfinal = null;
+                  targetValue = null;
                 }
 
-                if (pval != null && pvalfinal != null)
+                if (sourceValue != null && targetValue != null)
                 {
-                  if (!pvalfinal.IsReadOnly)
+                  if (!targetValue.IsReadOnly)
                   {
                     try
                     {
-                      pvalfinal.DoubleValue = pval.DoubleValue;
+                      targetValue.DoubleValue = sourceValue.DoubleValue;
                     }
                     catch { }
                   }
@@ -463,29 +453,29 @@ namespace GaldaTo
 
                 try
                 {
-                  pval = curnode.ItemtypeValues["BaselineName"];
+                  sourceValue = curnode.ItemtypeValues["BaselineName"];
                 }
                 catch
                 {
-                  pval = null;
+                  sourceValue = null;
                 }
 
                 try
                 {
-                  pvalfinal = newinst.GetPropertyValue("Stop_BLFeatureName_SOLRIMEX");
+                  targetValue = presentationInstance.GetPropertyValue("Stop_BLFeatureName_SOLRIMEX");
                 }
                 catch
                 {
-                  pvalfinal = null;
+                  targetValue = null;
                 }
 
-                if (pval != null && pvalfinal != null)
+                if (sourceValue != null && targetValue != null)
                 {
-                  if (!pvalfinal.IsReadOnly)
+                  if (!targetValue.IsReadOnly)
                   {
                     try
                     {
-                      pvalfinal.StringValue = pval.StringValue;
+                      targetValue.StringValue = sourceValue.StringValue;
                     }
                     catch { }
                   }
@@ -503,229 +493,160 @@ namespace GaldaTo
           {
             // Catch basin is tried first. A manhole instance is used only when the element has no
             // catch basin presentation.
-            newinst = eltProps.First(x => x.ClassDefinition.Name == "CatchBasinElementManager_Presentation");
+            presentationInstance = eltProps.First(x => x.ClassDefinition.Name == "CatchBasinElementManager_Presentation");
           }
           catch
           {
-            newinst = null;
+            presentationInstance = null;
           }
 
-          if(newinst == null)
+          if(presentationInstance == null)
           {
             try
             {
-              newinst = eltProps.First(x => x.ClassDefinition.Name == "ManholeElementManager_Presentation");
+              presentationInstance = eltProps.First(x => x.ClassDefinition.Name == "ManholeElementManager_Presentation");
             }
             catch
             {
-              newinst = null;
+              presentationInstance = null;
             }
           }
 
-          if (newinst != null)
+          if (presentationInstance != null)
           {
 
-            pval = null;
-            pvalfinal = null;
+            sourceValue = null;
+            targetValue = null;
 
             try
             {
-              pval = curITInstance.ItemtypeValues["Type"];
+              sourceValue = curITInstance.ItemtypeValues["Type"];
             }
             catch
             {
-              pval = null;
+              sourceValue = null;
             }
 
             try
             {
-              pvalfinal = newinst.GetPropertyValue("Type_SOLRIMEX");
+              targetValue = presentationInstance.GetPropertyValue("Type_SOLRIMEX");
             }
             catch
             {
-              pvalfinal = null;
+              targetValue = null;
             }
 
-            if (pval != null && pvalfinal != null)
+            if (sourceValue != null && targetValue != null)
             {
-              if (!pvalfinal.IsReadOnly)
+              if (!targetValue.IsReadOnly)
               {
                 try
                 {
-                  pvalfinal.StringValue = pval.StringValue;
+                  targetValue.StringValue = sourceValue.StringValue;
                 }
                 catch { }
               }
 
             }
 
-            pval = null;
-            pvalfinal = null;
+            sourceValue = null;
+            targetValue = null;
 
             try
             {
               // For nodes, the action value comes from Existing_Action_Label, unlike the conduit
               // branch, which uses Suffix.
-              pval = curITInstance.ItemtypeValues["Existing_Action_Label"];
+              sourceValue = curITInstance.ItemtypeValues["Existing_Action_Label"];
             }
             catch
             {
-              pval = null;
+              sourceValue = null;
             }
 
             try
             {
-              pvalfinal = newinst.GetPropertyValue("Existing_Action_SOLRIMEX");
+              targetValue = presentationInstance.GetPropertyValue("Existing_Action_SOLRIMEX");
             }
             catch
             {
-              pvalfinal = null;
+              targetValue = null;
             }
 
-            if (pval != null && pvalfinal != null)
+            if (sourceValue != null && targetValue != null)
             {
-              if (!pvalfinal.IsReadOnly)
+              if (!targetValue.IsReadOnly)
               {
                 try
                 {
-                  pvalfinal.StringValue = pval.StringValue;
+                  targetValue.StringValue = sourceValue.StringValue;
                 }
                 catch { }
               }
 
             }
 
-            pval = null;
-            pvalfinal = null;
+            sourceValue = null;
+            targetValue = null;
 
             try
             {
-              pval = curITInstance.ItemtypeValues["BaselineName"];
+              sourceValue = curITInstance.ItemtypeValues["BaselineName"];
             }
             catch
             {
-              pval = null;
+              sourceValue = null;
             }
 
             try
             {
-              pvalfinal = newinst.GetPropertyValue("BaselineName_SOLRIMEX");
+              targetValue = presentationInstance.GetPropertyValue("BaselineName_SOLRIMEX");
             }
             catch
             {
-              pvalfinal = null;
+              targetValue = null;
             }
 
-            if (pval != null && pvalfinal != null)
+            if (sourceValue != null && targetValue != null)
             {
-              if (!pvalfinal.IsReadOnly)
+              if (!targetValue.IsReadOnly)
               {
                 try
                 {
-                  pvalfinal.StringValue = pval.StringValue;
+                  targetValue.StringValue = sourceValue.StringValue;
                 }
                 catch { }
               }
 
             }
 
-            pval = null;
-            pvalfinal = null;
+            sourceValue = null;
+            targetValue = null;
 
             try
             {
-              pval = curITInstance.ItemtypeValues["Station"];
+              sourceValue = curITInstance.ItemtypeValues["Station"];
             }
             catch
             {
-              pval = null;
+              sourceValue = null;
             }
 
             try
             {
-              pvalfinal = newinst.GetPropertyValue("Baseline_Station_SOLRIMEX");
+              targetValue = presentationInstance.GetPropertyValue("Baseline_Station_SOLRIMEX");
             }
             catch
             {
-              pvalfinal = null;
+              targetValue = null;
             }
 
-            if (pval != null && pvalfinal != null)
+            if (sourceValue != null && targetValue != null)
             {
-              if (!pvalfinal.IsReadOnly)
+              if (!targetValue.IsReadOnly)
               {
                 try
                 {
-                  pvalfinal.StringValue = pval.StringValue;
-                }
-                catch { }
-              }
-
-            }
-
-
-            pval = null;
-            pvalfinal = null;
-
-            try
-            {
-              pval = curITInstance.ItemtypeValues["Offset"];
-            }
-            catch
-            {
-              pval = null;
-            }
-
-            try
-            {
-              pvalfinal = newinst.GetPropertyValue("Baseline_Offset_SOLRIMEX");
-            }
-            catch
-            {
-              pvalfinal = null;
-            }
-
-            if (pval != null && pvalfinal != null)
-            {
-              if (!pvalfinal.IsReadOnly)
-              {
-                try
-                {
-                  pvalfinal.StringValue = pval.StringValue;
-                }
-                catch { }
-              }
-
-            }
-
-            pval = null;
-            pvalfinal = null;
-
-            try
-            {
-              pval = curITInstance.ItemtypeValues["AbsOffset"];
-            }
-            catch
-            {
-              pval = null;
-            }
-
-            try
-            {
-              pvalfinal = newinst.GetPropertyValue("Baseline_Offset_Abs_SOLRIMEX");
-            }
-            catch
-            {
-              pvalfinal = null;
-            }
-
-            if (pval != null && pvalfinal != null)
-            {
-              if (!pvalfinal.IsReadOnly)
-              {
-                try
-                {
-                  pvalfinal.StringValue = pval.StringValue;
+                  targetValue.StringValue = sourceValue.StringValue;
                 }
                 catch { }
               }
@@ -733,34 +654,103 @@ namespace GaldaTo
             }
 
 
-            pval = null;
-            pvalfinal = null;
+            sourceValue = null;
+            targetValue = null;
 
             try
             {
-              pval = curITInstance.ItemtypeValues["OffsetSide"];
+              sourceValue = curITInstance.ItemtypeValues["Offset"];
             }
             catch
             {
-              pval = null;
+              sourceValue = null;
             }
 
             try
             {
-              pvalfinal = newinst.GetPropertyValue("Baseline_Offset_Side_SOLRIMEX");
+              targetValue = presentationInstance.GetPropertyValue("Baseline_Offset_SOLRIMEX");
             }
             catch
             {
-              pvalfinal = null;
+              targetValue = null;
             }
 
-            if (pval != null && pvalfinal != null)
+            if (sourceValue != null && targetValue != null)
             {
-              if (!pvalfinal.IsReadOnly)
+              if (!targetValue.IsReadOnly)
               {
                 try
                 {
-                  pvalfinal.StringValue = pval.StringValue;
+                  targetValue.StringValue = sourceValue.StringValue;
+                }
+                catch { }
+              }
+
+            }
+
+            sourceValue = null;
+            targetValue = null;
+
+            try
+            {
+              sourceValue = curITInstance.ItemtypeValues["AbsOffset"];
+            }
+            catch
+            {
+              sourceValue = null;
+            }
+
+            try
+            {
+              targetValue = presentationInstance.GetPropertyValue("Baseline_Offset_Abs_SOLRIMEX");
+            }
+            catch
+            {
+              targetValue = null;
+            }
+
+            if (sourceValue != null && targetValue != null)
+            {
+              if (!targetValue.IsReadOnly)
+              {
+                try
+                {
+                  targetValue.StringValue = sourceValue.StringValue;
+                }
+                catch { }
+              }
+
+            }
+
+
+            sourceValue = null;
+            targetValue = null;
+
+            try
+            {
+              sourceValue = curITInstance.ItemtypeValues["OffsetSide"];
+            }
+            catch
+            {
+              sourceValue = null;
+            }
+
+            try
+            {
+              targetValue = presentationInstance.GetPropertyValue("Baseline_Offset_Side_SOLRIMEX");
+            }
+            catch
+            {
+              targetValue = null;
+            }
+
+            if (sourceValue != null && targetValue != null)
+            {
+              if (!targetValue.IsReadOnly)
+              {
+                try
+                {
+                  targetValue.StringValue = sourceValue.StringValue;
                 }
                 catch { }
               }
@@ -774,8 +764,8 @@ namespace GaldaTo
         }
 
         // Saves the copied presentation values with the feature's element.
-        if (newinst != null)
-          newinst.WriteChanges();
+        if (presentationInstance != null)
+          presentationInstance.WriteChanges();
       }
     }
 
@@ -794,15 +784,11 @@ namespace GaldaTo
       {
         if (ConfigurationManager.IsVariableDefined("_USTN_PRODUCT_VERSION_GENERATION"))
         {
-          string verGenStr;
-          verGenStr = ConfigurationManager.GetVariable("_USTN_PRODUCT_VERSION_GENERATION");
-          verGen = Int32.Parse(verGenStr);
+          verGen = Int32.Parse(ConfigurationManager.GetVariable("_USTN_PRODUCT_VERSION_GENERATION"));
         }
         if (ConfigurationManager.IsVariableDefined("_USTN_PRODUCT_VERSION_MAJOR"))
         {
-          string verMajStr;
-          verMajStr = ConfigurationManager.GetVariable("_USTN_PRODUCT_VERSION_MAJOR");
-          verMaj = Int32.Parse(verMajStr);
+          verMaj = Int32.Parse(ConfigurationManager.GetVariable("_USTN_PRODUCT_VERSION_MAJOR"));
         }
 
         coordsinMeters = false;

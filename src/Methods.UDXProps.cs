@@ -128,8 +128,8 @@ namespace GaldaTo
 
           try
           {
-            // Start and stop node names are read here, before presentationInstance is reassigned to the conduit
-            // manager instance below. Moving this block after that reassignment would look up the
+            // Start and stop node names are read here, before presentationInstance is reassigned to
+            // the conduit manager instance below. Moving this block after that reassignment would look up the
             // node properties on the wrong instance. First throws when no class matches, and the
             // catch turns that into null.
             presentationInstance = eltProps.First(x => x.ClassDefinition.Name == "CLASS_SU_Link_Presentation");

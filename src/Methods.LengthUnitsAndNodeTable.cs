@@ -284,20 +284,20 @@ namespace GaldaTo
                 // COLLECT Conduit Info //
                 if (DUF.ItemTypeName == "SOLRIMEX_StormSanConduit")
                 {
-                    // CollTool1 describes the start-node end and CollTool2 the stop-node end. Both
-                    // are filled at the bottom of this block.
-                    DUConnectedPipeInfo CollTool1 = new DUConnectedPipeInfo();
-                    DUConnectedPipeInfo CollTool2 = new DUConnectedPipeInfo();
+                    // OutPipeInfo describes the start-node end and InPipeInfo the stop-node end.
+                    // Both are filled at the bottom of this block.
+                    DUConnectedPipeInfo OutPipeInfo = new DUConnectedPipeInfo();
+                    DUConnectedPipeInfo InPipeInfo = new DUConnectedPipeInfo();
                     string PipeName = "";
                     string size = "";
                     // 0 stays as the node ID when the topology property is missing or unreadable,
                     // so 0 means "unknown" rather than a real node.
                     int NodeIN = 0;
-                    string NCDirection = "";
+                    string StartNodeName = "";
                     double NodeIN_Inv = 0;
                     string NIDirection = "";
                     int NodeOut = 0;
-                    string OCDirection = "";
+                    string StopNodeName = "";
                     double NodeOutInv = 0;
                     string ODirection = "";
                     // Conduit Labels //
@@ -375,21 +375,21 @@ namespace GaldaTo
                     // example, a missing rise unit gives a size like 36"x.
                     if (ConduitShape == "5")
                     {
-                        IECPropertyValue ecRise = null;
-                        // ecpropCheck holds the rise and ecRise holds the span, so the first value
-                        // in the text comes from ConduitRise despite the variable names.
+                        IECPropertyValue ecSpan = null;
+                        // ecpropCheck holds the rise and ecSpan the span; the rise comes first in
+                        // the text.
                         try { ecpropCheck = InstanceToUse.GetPropertyValue("ConduitRise"); }
                         catch { ecpropCheck = null; }
 
-                        // A failure here resets ecpropCheck, not ecRise. A missing span therefore
+                        // A failure here resets ecpropCheck, not ecSpan. A missing span therefore
                         // also throws away the rise value that was already read.
-                        try { ecRise = InstanceToUse.GetPropertyValue("ConduitSpan"); }
+                        try { ecSpan = InstanceToUse.GetPropertyValue("ConduitSpan"); }
                         catch { ecpropCheck = null; }
 
-                        if (ecpropCheck != null && ecRise != null)
+                        if (ecpropCheck != null && ecSpan != null)
                         {
-                            string SpanString = "";
                             string RiseString = "";
+                            string SpanString = "";
                             IList<IECInstance> IECPropCheckCA = ecpropCheck.Property.GetLocalPrimaryCustomAttributes();
                             IECInstance attribs = IECPropCheckCA.FirstOrDefault(x => x.ClassDefinition.Name == "HaestadUnitSpecification");
 
@@ -404,14 +404,14 @@ namespace GaldaTo
                                     {
                                         double IPDia = convertLengthNum(ecpropCheck.DoubleValue, check.StringValue, "inches");
 
-                                        // ROUND TO NEAREST WHOLE NUMBER AND SET SPAN STRING
-                                        SpanString = Math.Round(IPDia, 0).ToString() + "\"";
+                                        // ROUND TO NEAREST WHOLE NUMBER AND SET RISE STRING
+                                        RiseString = Math.Round(IPDia, 0).ToString() + "\"";
 
                                     }
                                     catch { }
                                 }
                             }
-                            IList<IECInstance> IECPropCheckCA2 = ecRise.Property.GetLocalPrimaryCustomAttributes();
+                            IList<IECInstance> IECPropCheckCA2 = ecSpan.Property.GetLocalPrimaryCustomAttributes();
                             IECInstance attribs2 = IECPropCheckCA2.FirstOrDefault(x => x.ClassDefinition.Name == "HaestadUnitSpecification");
                             if (attribs2 != null)
                             {
@@ -421,17 +421,17 @@ namespace GaldaTo
                                     // SET VALUE TO INCHES
                                     try
                                     {
-                                        double IPDia = convertLengthNum(ecRise.DoubleValue, check2.StringValue, "inches");
+                                        double IPDia = convertLengthNum(ecSpan.DoubleValue, check2.StringValue, "inches");
 
-                                        // ROUND TO NEAREST WHOLE NUMBER AND SET RISE STRING
-                                        RiseString = Math.Round(IPDia, 0).ToString() + "\"";
+                                        // ROUND TO NEAREST WHOLE NUMBER AND SET SPAN STRING
+                                        SpanString = Math.Round(IPDia, 0).ToString() + "\"";
                                     }
                                     catch { }
                                 }
                             }
 
                             // The result has the form 36"x48".
-                            try { size = SpanString + "x" + RiseString; }
+                            try { size = RiseString + "x" + SpanString; }
                             catch { }
                         }
                     }
@@ -478,10 +478,10 @@ namespace GaldaTo
                                     {
                                         // Inverts are elevations kept in feet to two decimals. For
                                         // example, 30.48 m gives 100.00 ft.
-                                        double IPDia = convertLengthNum(ecpropCheck.DoubleValue, check.StringValue, "feet");
+                                        double invert = convertLengthNum(ecpropCheck.DoubleValue, check.StringValue, "feet");
 
-                                        IPDia = Math.Round(IPDia, 2);
-                                        NodeIN_Inv = IPDia;
+                                        invert = Math.Round(invert, 2);
+                                        NodeIN_Inv = invert;
                                     }
                                     catch { }
                                 }
@@ -514,10 +514,10 @@ namespace GaldaTo
                                     // SET VALUE TO FEET
                                     try
                                     {
-                                        double IPDia = convertLengthNum(ecpropCheck.DoubleValue, check.StringValue, "feet");
+                                        double invert = convertLengthNum(ecpropCheck.DoubleValue, check.StringValue, "feet");
 
-                                        IPDia = Math.Round(IPDia, 2);
-                                        NodeOutInv = IPDia;
+                                        invert = Math.Round(invert, 2);
+                                        NodeOutInv = invert;
                                     }
                                     catch { }
 
@@ -535,9 +535,9 @@ namespace GaldaTo
                         catch { ecpropCheck = null; }
                         if (ecpropCheck != null)
                         {
-                            // Despite the variable name, NCDirection holds the start-node label
-                            // from the link presentation, and the OUT record is stored on that node.
-                            try { NCDirection = ecpropCheck.StringValue; }
+                            // The start-node label from the link presentation; the OUT record is
+                            // stored on that node.
+                            try { StartNodeName = ecpropCheck.StringValue; }
                             catch
                             {
                             }
@@ -547,9 +547,8 @@ namespace GaldaTo
                         catch { ecpropCheck = null; }
                         if (ecpropCheck != null)
                         {
-                            // OCDirection holds the stop-node label, and the IN record is stored
-                            // on that node.
-                            try { OCDirection = ecpropCheck.StringValue; }
+                            // The stop-node label; the IN record is stored on that node.
+                            try { StopNodeName = ecpropCheck.StringValue; }
                             catch
                             {
                             }
@@ -575,7 +574,7 @@ namespace GaldaTo
                                 IECStructArrayValue MainArray = (IECStructArrayValue)ecpropCheck;
                                 int ArraySize = MainArray.Count;
 
-                                // continue if there is something in the main CWObj array //
+                                // continue if there is something in the segment array //
                                 if (ArraySize > 0)
                                 {
                                     // Any missing struct or a coordinate that is not a DPoint3d
@@ -598,7 +597,7 @@ namespace GaldaTo
                                         ecEnd.TryGetNativeValue(out objEndPoint);
                                         DPoint3d EP1 = (Bentley.GeometryNET.DPoint3d)objEndPoint;
                                         // CALCULATE DIRECTION //
-                                        double angle1 = getBearingAngle((double)SP1.X, (double)SP1.Y, (double)EP1.X, (double)EP1.Y);
+                                        double angle1 = getBearingAngle(SP1.X, SP1.Y, EP1.X, EP1.Y);
                                         string Direction1 = AngleToDirection(angle1);
                                         // "NA" from AngleToDirection is stored as an empty
                                         // direction, so no direction and unknown direction look
@@ -619,7 +618,7 @@ namespace GaldaTo
                                         ecEnd2.TryGetNativeValue(out objEndPoint2);
                                         DPoint3d EP2 = (Bentley.GeometryNET.DPoint3d)objEndPoint2;
                                         // CALCULATE DIRECTION //
-                                        double angle2 = getBearingAngle((double)SP2.X, (double)SP2.Y, (double)EP2.X, (double)EP2.Y);
+                                        double angle2 = getBearingAngle(SP2.X, SP2.Y, EP2.X, EP2.Y);
                                         string Direction2 = AngleToDirection(angle2);
                                         if (Direction2 == "NA") { ODirection = ""; } else { ODirection = Direction2; }
                                     }
@@ -632,25 +631,25 @@ namespace GaldaTo
                     }
 
                     // STORE CONNECTED PIPE INFO //
-                    CollTool1.strDirection = NIDirection;
+                    OutPipeInfo.strDirection = NIDirection;
                     // The pipe leaves its upstream start node, so this record is marked "OUT" and
                     // uses the upstream invert.
-                    CollTool1.strInOut = "OUT";
+                    OutPipeInfo.strInOut = "OUT";
                     // ToString follows the current culture, so the decimal separator in the table
                     // depends on system settings.
-                    CollTool1.strpipeInvert = NodeIN_Inv.ToString();
-                    CollTool1.strPipeName = PipeName;
-                    CollTool1.strSize = size;
-                    CollTool2.strDirection = ODirection;
+                    OutPipeInfo.strpipeInvert = NodeIN_Inv.ToString();
+                    OutPipeInfo.strPipeName = PipeName;
+                    OutPipeInfo.strSize = size;
+                    InPipeInfo.strDirection = ODirection;
                     // The pipe enters its downstream stop node, so this record is marked "IN".
-                    CollTool2.strInOut = "IN";
-                    CollTool2.strpipeInvert = NodeOutInv.ToString();
-                    CollTool2.strPipeName = PipeName;
+                    InPipeInfo.strInOut = "IN";
+                    InPipeInfo.strpipeInvert = NodeOutInv.ToString();
+                    InPipeInfo.strPipeName = PipeName;
                     // Both records share one size string, since a conduit has the same section at
                     // both ends.
-                    CollTool2.strSize = size;
-                    dufeatures.Find(x => x.ElemDesc == "Node: " + NCDirection)?.ConnectedPipesInfo.Add(CollTool1);
-                    dufeatures.Find(x => x.ElemDesc == "Node: " + OCDirection)?.ConnectedPipesInfo.Add(CollTool2);
+                    InPipeInfo.strSize = size;
+                    dufeatures.Find(x => x.ElemDesc == "Node: " + StartNodeName)?.ConnectedPipesInfo.Add(OutPipeInfo);
+                    dufeatures.Find(x => x.ElemDesc == "Node: " + StopNodeName)?.ConnectedPipesInfo.Add(InPipeInfo);
                 }
             }
             return dufeatures;

@@ -25,27 +25,27 @@ namespace GaldaTo
             // Everything below dereferences this file, so a drawing must be open.
             DgnFile? activefile = Session.Instance.GetActiveDgnFile();
             logString = "Processing File: " + activefile.GetFileName();
-            LoadedModelsCollection Modelrefs = activefile.GetLoadedModelsCollection();
+            LoadedModelsCollection loadedModels = activefile.GetLoadedModelsCollection();
             // Each model has its own try block, so a failure in one model is logged and the loop
             // goes on to the rest.
-            foreach (DgnModel mr in Modelrefs)
+            foreach (DgnModel model in loadedModels)
             {
-                logString += "\n    Processing Model: " + mr.ModelName;
+                logString += "\n    Processing Model: " + model.ModelName;
                 try
                 {
-                    ModelInfo mrInfo = mr.GetModelInfo();
-                    UnitDefinition oldUnitDef = mrInfo.GetStorageUnit();
+                    ModelInfo modelInfo = model.GetModelInfo();
+                    UnitDefinition oldUnitDef = modelInfo.GetStorageUnit();
                     string oldStorageUnit = oldUnitDef.GetName(true, true);
-                    double oldUOR_Per_Storage = mrInfo.UorPerStorage;
-                    UnitDefinition oldmasterunit = mrInfo.GetMasterUnit();
+                    double oldUOR_Per_Storage = modelInfo.UorPerStorage;
+                    UnitDefinition oldmasterunit = modelInfo.GetMasterUnit();
                     string oldMaster = oldmasterunit.GetName(false, true);
-                    UnitDefinition oldsubunit = mrInfo.GetSubUnit();
+                    UnitDefinition oldsubunit = modelInfo.GetSubUnit();
                     string oldSub = oldsubunit.GetName(false, true);
-                    double oldSolidsExtent = mrInfo.SolidExtent;
+                    double oldSolidsExtent = modelInfo.SolidExtent;
                     // Converts the solids extent from UORs to miles: UORs / UorPerMeter gives
                     // meters, and dividing by 1609.344 gives miles.
-                    double oldSolidsarea = oldSolidsExtent / 1609.344 / mrInfo.UorPerMeter;
-                    PrecisionFormat oldAccuracy = mrInfo.LinearPrecision;
+                    double oldSolidsarea = oldSolidsExtent / 1609.344 / modelInfo.UorPerMeter;
+                    PrecisionFormat oldAccuracy = modelInfo.LinearPrecision;
 
                     var unitListItems = UnitDefinition.BuildUnitListForUI(null, null, UnitBase.Meter, false, false, false);
                     // Lookup is case-insensitive by display name. If either unit is missing, the
@@ -59,31 +59,31 @@ namespace GaldaTo
                     else
                     {
                         // 12000 UORs per international foot, so one inch is 1000 UORs.
-                        mrInfo.SetStorageUnit(ifeet.m_unitDef, 12000);
-                        mrInfo.SetWorkingUnits(ifeet.m_unitDef, iinch.m_unitDef);
-                        mrInfo.LinearPrecision = PrecisionFormat.DecimalFourPlaces;
-                        mr.SetModelInfo(mrInfo);
-                        mrInfo = mr.GetModelInfo();
+                        modelInfo.SetStorageUnit(ifeet.m_unitDef, 12000);
+                        modelInfo.SetWorkingUnits(ifeet.m_unitDef, iinch.m_unitDef);
+                        modelInfo.LinearPrecision = PrecisionFormat.DecimalFourPlaces;
+                        model.SetModelInfo(modelInfo);
+                        modelInfo = model.GetModelInfo();
                         // Runs after the first SetModelInfo and re-read so UorPerMeter reflects
                         // the new 12000-per-foot storage unit. The extent is 10000 miles (1609.344
                         // m per mile) expressed in UORs.
-                        mrInfo.SolidExtent = (10000 * 1609.344) * mrInfo.UorPerMeter;
-                        mr.SetModelInfo(mrInfo);
-                        mr.SaveModelSettings();
+                        modelInfo.SolidExtent = (10000 * 1609.344) * modelInfo.UorPerMeter;
+                        model.SetModelInfo(modelInfo);
+                        model.SaveModelSettings();
 
                         // Read back after saving so the log shows the stored values rather than
                         // the requested ones.
-                        mrInfo = mr.GetModelInfo();
-                        UnitDefinition newUnitDef = mrInfo.GetStorageUnit();
+                        modelInfo = model.GetModelInfo();
+                        UnitDefinition newUnitDef = modelInfo.GetStorageUnit();
                         string newStorageUnit = newUnitDef.GetName(true, true);
-                        double newUOR_Per_Storage = mrInfo.UorPerStorage;
-                        UnitDefinition newmasterunit = mrInfo.GetMasterUnit();
+                        double newUOR_Per_Storage = modelInfo.UorPerStorage;
+                        UnitDefinition newmasterunit = modelInfo.GetMasterUnit();
                         string newMaster = newmasterunit.GetName(false, true);
-                        UnitDefinition newsubunit = mrInfo.GetSubUnit();
+                        UnitDefinition newsubunit = modelInfo.GetSubUnit();
                         string newSub = newsubunit.GetName(false, true);
-                        double newSolidsExtent = mrInfo.SolidExtent;
-                        double newsolidsarea = newSolidsExtent / 1609.344 / mrInfo.UorPerMeter;
-                        PrecisionFormat newAccuracy = mrInfo.LinearPrecision;
+                        double newSolidsExtent = modelInfo.SolidExtent;
+                        double newsolidsarea = newSolidsExtent / 1609.344 / modelInfo.UorPerMeter;
+                        PrecisionFormat newAccuracy = modelInfo.LinearPrecision;
                         logString += "\n        Master Unit changed from " + oldMaster + " to " + newMaster;
                         logString += "\n        Sub Unit changed from " + oldSub + " to " + newSub;
                         logString += "\n        Accuracy changed from " + oldAccuracy.ToString() + " to " + newAccuracy.ToString();
@@ -97,7 +97,7 @@ namespace GaldaTo
                     logString += "\n        Unforeseen error accured; " + ex.Message.ToString();
                 }
                 // Runs on both the success and the error path, once for each model.
-                logString += "\n    Finished Processing Model: " + mr.ModelName;
+                logString += "\n    Finished Processing Model: " + model.ModelName;
             }
             logString += "\nFinished Processing File: " + activefile.GetFileName();
 
@@ -106,9 +106,9 @@ namespace GaldaTo
             string txtPath = @"X:\CADDServices\Support\CADD_Projects\InternationalFeet\ConversionLog.txt";
             try
             {
-                using (TextWriter tw = new StreamWriter(txtPath, true))
+                using (TextWriter writer = new StreamWriter(txtPath, true))
                 {
-                    tw.WriteLine(logString);
+                    writer.WriteLine(logString);
                 }
             }
             catch { }

@@ -26,18 +26,18 @@ namespace GaldaTo
         }
         public static void setDefaultITValues(string unparsed)
         {
-            // Starts as true, so empty or unrecognised text still ignores fixed defaults; only
+            // Starts as true, so empty or unrecognised text still runs the DGNLIB sync; only
             // "FALSE", in any letter case, clears it.
-            bool ignorehardcode = true;
+            bool runDgnLibSync = true;
             if (unparsed.ToUpper() == "TRUE")
             {
-                ignorehardcode = true;
+                runDgnLibSync = true;
             }
             else if (unparsed.ToUpper() == "FALSE")
             {
-                ignorehardcode = false;
+                runDgnLibSync = false;
             }
-            Methods.SetDefaultITValues(ignorehardcode);
+            Methods.SetDefaultITValues(runDgnLibSync);
         }
         public static void updateITProperties(string unparsed)
         {
